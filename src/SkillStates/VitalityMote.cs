@@ -23,7 +23,7 @@ namespace WispMod.SkillStates
     public class VitalityMote : BaseSkillState
     {
         public static float baseDuration = 0.3f;
-        public static SkillDef secondaryDef = Wisp.hastemoteSkillDef;
+        public static SkillDef secondaryDef = WispMod.Modules.Survivors.Wisp.hastemoteSkillDef;
         private float tapduration = 0.2f;
         private float moteAnimBaseDuration = 0.9f;
         public float radius = 16f;

@@ -6,9 +6,6 @@ using R2API.Networking;
 using WispMod.Modules.Networking;
 using WispMod;
 using WispMod.Modules.Survivors;
-using WispMod.Modules.Characters;
-using WispMod.Modules.Characters.Illuminator;
-using RoR2.Projectile;
 
 namespace WispMod.SkillStates
 {

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using R2API;
-using RoR2.Items;
 using RoR2;
-using WispMod.Modules.Items;
 using WispMod.Modules.Survivors;
 
 using WispMod.Modules;
-using RoR2.CharacterAI;
 using UnityEngine.Networking;
-using RoR2.Projectile;
 using R2API.Networking;
 using R2API.Networking.Interfaces;
 

@@ -2,8 +2,6 @@ using R2API;
 using UnityEngine;
 using RoR2;
 using Path = System.IO.Path;
-using MonoMod.Cil;
-using Mono.Cecil.Cil;
 using System;
 using Object = UnityEngine.Object;
 
@@ -24,5 +22,98 @@ namespace WispMod.Modules.Elite
 
              instance = this as T;
         }
+    }
+
+    /// <summary>
+    /// An elite and its aspect equipment, given to the game through R2API. WispPlugin creates and
+    /// initialises every subclass by reflection, and reads EliteBuffDef right after Init.
+    /// </summary>
+    public abstract class EliteEquipmentBase
+    {
+        public abstract string EliteEquipmentName { get; }
+        public abstract string EliteAffixToken { get; }
+        public abstract string EliteEquipmentPickupDesc { get; }
+        public abstract string EliteEquipmentFullDescription { get; }
+        public abstract string EliteEquipmentLore { get; }
+        public abstract string EliteModifier { get; }
+        public abstract GameObject EliteEquipmentModel { get; }
+        public abstract Sprite EliteEquipmentIcon { get; }
+        public abstract Sprite EliteBuffIcon { get; }
+
+        public virtual Material EliteMaterial { get; } = null;
+        public virtual Color EliteBuffColor { get; } = new Color32(255, 255, 255, byte.MaxValue);
+        public virtual float HealthMultiplier { get; } = 1f;
+        public virtual float DamageMultiplier { get; } = 1f;
+        public virtual float Cooldown { get; } = 60f;
+
+        public static BuffDef EliteBuffDef;
+        public EquipmentDef EliteEquipmentDef;
+        public EliteDef EliteDef;
+        public CombatDirector.EliteTierDef[] CanAppearInEliteTiers = new CombatDirector.EliteTierDef[0];
+
+        public abstract ItemDisplayRuleDict CreateItemDisplayRules();
+
+        public abstract void Hooks();
+
+        public abstract void Init();
+
+        protected void CreateLang()
+        {
+            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_NAME", EliteEquipmentName);
+            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_PICKUP", EliteEquipmentPickupDesc);
+            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_DESCRIPTION", EliteEquipmentFullDescription);
+            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_LORE", EliteEquipmentLore);
+        }
+
+        protected void CreateEquipment()
+        {
+            EliteEquipmentDef = ScriptableObject.CreateInstance<EquipmentDef>();
+            EliteEquipmentDef.name = "AFFIX_" + EliteAffixToken;
+            EliteEquipmentDef.nameToken = "AFFIX_" + EliteAffixToken + "_NAME";
+            EliteEquipmentDef.pickupToken = "AFFIX_" + EliteAffixToken + "_PICKUP";
+            EliteEquipmentDef.descriptionToken = "AFFIX_" + EliteAffixToken + "_DESCRIPTION";
+            EliteEquipmentDef.loreToken = "AFFIX_" + EliteAffixToken + "_LORE";
+            EliteEquipmentDef.pickupModelPrefab = EliteEquipmentModel;
+            EliteEquipmentDef.pickupIconSprite = EliteEquipmentIcon;
+            EliteEquipmentDef.appearsInSinglePlayer = false;
+            EliteEquipmentDef.appearsInMultiPlayer = false;
+            EliteEquipmentDef.canDrop = false;
+            EliteEquipmentDef.cooldown = Cooldown;
+
+            ItemAPI.Add(new CustomEquipment(EliteEquipmentDef, CreateItemDisplayRules()));
+            On.RoR2.EquipmentSlot.PerformEquipmentAction += PerformEquipmentAction;
+        }
+
+        protected void CreateElite()
+        {
+            EliteBuffDef = ScriptableObject.CreateInstance<BuffDef>();
+            EliteBuffDef.name = "ELITE_" + EliteAffixToken;
+            EliteBuffDef.buffColor = EliteBuffColor;
+            EliteBuffDef.iconSprite = EliteBuffIcon;
+
+            EliteDef = ScriptableObject.CreateInstance<EliteDef>();
+            EliteDef.name = "ELITE_" + EliteModifier.ToUpperInvariant();
+            EliteDef.modifierToken = "POPCORN_WARFRAMEWISP_ELITE_" + EliteModifier.ToUpperInvariant();
+            EliteDef.color = EliteBuffColor;
+            EliteDef.eliteEquipmentDef = EliteEquipmentDef;
+            EliteDef.healthBoostCoefficient = HealthMultiplier;
+            EliteDef.damageBoostCoefficient = DamageMultiplier;
+
+            EliteBuffDef.eliteDef = EliteDef;
+            EliteEquipmentDef.passiveBuffDef = EliteBuffDef;
+
+            EliteAPI.Add(new CustomElite(EliteDef, CanAppearInEliteTiers));
+        }
+
+        private bool PerformEquipmentAction(On.RoR2.EquipmentSlot.orig_PerformEquipmentAction orig, EquipmentSlot self, EquipmentDef equipmentDef)
+        {
+            if (equipmentDef == EliteEquipmentDef)
+            {
+                return ActivateEquipment(self);
+            }
+            return orig(self, equipmentDef);
+        }
+
+        protected abstract bool ActivateEquipment(EquipmentSlot slot);
     }
 }

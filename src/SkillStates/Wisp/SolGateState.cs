@@ -1,7 +1,6 @@
 using EntityStates;
 using EntityStates.Commando.CommandoWeapon;
 using RoR2;
-using RoR2.Projectile;
 using R2API.Networking.Interfaces;
 using R2API.Networking;
 using WispMod.Modules.Networking;
@@ -9,9 +8,6 @@ using WispMod;
 using UnityEngine;
 using WispMod.Modules.Survivors;
 using UnityEngine.Networking;
-using WispMod.Modules.Survivors.WispStack;
-using RoR2.Networking;
-using EntityStates.Huntress.HuntressWeapon;
 
 namespace WispMod.SkillStates.Wisp
 {

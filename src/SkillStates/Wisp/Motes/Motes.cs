@@ -4,18 +4,14 @@ using UnityEngine.Networking;
 using EntityStates;
 using R2API.Utils;
 using WispMod.Modules;
-using RoR2.Networking;
-using RoR2.Navigation;
 using WispMod.SkillStates;
 using WispMod.Modules.Networking;
 using R2API.Networking.Interfaces;
-using EntityStates.EliteMonster;
 using WispMod.SkillStates.Wisp.Motes;
 using RoR2.Orbs;
 using WispMod.SkillStates.Wisp;
 using R2API.Networking;
 using UnityEngine.AddressableAssets;
-using EntityStates.GlobalSkills.LunarNeedle;
 
 namespace WispMod.SkillStates.Wisp.Motes
 {
