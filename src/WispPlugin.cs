@@ -163,7 +163,7 @@ namespace WispMod
             NetworkingAPI.RegisterMessageType<ServerForceFallStateNetworkRequest>();
             NetworkingAPI.RegisterMessageType<ServerForceSolGateStateNetworkRequest>();
             NetworkingAPI.RegisterMessageType<ServerForceSolGateEquipmentNetworkRequest>();
-            NetworkingAPI.RegisterMessageType<ServerForceFallStateNetworkRequest>();
+            NetworkingAPI.RegisterMessageType<ServerWispChildPositionNetworkRequest>();
             NetworkingAPI.RegisterMessageType<NullifierEliteRemoveOneStockNetworkRequest>();
             NetworkingAPI.RegisterMessageType<NukorEffectOnNetworkRequest>();
             NetworkingAPI.RegisterMessageType<NukorEffectOffNetworkRequest>();

@@ -87,14 +87,14 @@ namespace WispMod.SkillStates
                 origin = base.characterBody.corePosition,
                 scale = blastRadius
             }, true);
-            // Only the server applies buffs. Every Player-team member in range, this body
-            // included, gets breachsurgeDebuff for 8 s, and TakeDamage doubles attacked damage on
-            // anyone holding it.
+            // Only the server applies buffs. Every Monster-team member in range gets
+            // breachsurgeDebuff for 8 s, and TakeDamage doubles attacked damage on anyone holding
+            // it.
             if (NetworkServer.active)
             {
                 float num = blastRadius * blastRadius;
                 Vector3 position = base.transform.position;
-                this.BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), num, position);
+                this.BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Monster), num, position);
             }
         }
         private void BuffTeam(IEnumerable<TeamComponent> recipients, float radiusSqr, Vector3 currentPosition)

@@ -3,50 +3,26 @@ using System;
 
 namespace BepInEx
 {
-    /// <summary>
-    /// Marks a class as a plug-in and names it. The loader only creates classes that carry it.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    /// <summary>Marks a class as a plug-in and names it. The loader only creates classes that carry it.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
         public BepInPlugin(string GUID, string Name, string Version)
         {
             this.GUID = GUID;
             this.Name = Name;
-            this.Version = TryParseVersion(Version);
-            this.VersionString = Version;
+            this.Version = System.Version.TryParse(Version ?? "", out Version parsed) ? parsed : null;
+            VersionString = Version;
         }
 
-        public string GUID { get; protected set; }
-
-        public string Name { get; protected set; }
-
-        /// <summary>The version as parsed; null when the text is not a plain dotted version.</summary>
-        public Version Version { get; protected set; }
-
-        /// <summary>Stand-in extra: the version text exactly as written in the attribute.</summary>
-        public string VersionString { get; protected set; }
-
-        private static Version TryParseVersion(string version)
-        {
-            if (string.IsNullOrEmpty(version))
-            {
-                return null;
-            }
-            System.Version parsed;
-            return System.Version.TryParse(version, out parsed) ? parsed : null;
-        }
-
-        public override string ToString()
-        {
-            return $"{Name} {VersionString} ({GUID})";
-        }
+        public string GUID { get; }
+        public string Name { get; }
+        public Version Version { get; }
+        public string VersionString { get; }
+        public override string ToString() => $"{Name} {VersionString} ({GUID})";
     }
 
-    /// <summary>
-    /// Names another plug-in this one depends on. A hard dependency must be present or this
-    /// plug-in is skipped; a soft one only makes it load after that plug-in when both are there.
-    /// </summary>
+    /// <summary>A hard dependency must be present or the plug-in is skipped; a soft one only orders the loading.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class BepInDependency : Attribute
     {
@@ -63,25 +39,8 @@ namespace BepInEx
             this.Flags = Flags;
         }
 
-        public string DependencyGUID { get; protected set; }
-
-        public DependencyFlags Flags { get; protected set; }
-
+        public string DependencyGUID { get; }
+        public DependencyFlags Flags { get; }
         public bool IsHard => (Flags & DependencyFlags.SoftDependency) == 0;
-    }
-
-    /// <summary>
-    /// Names a game executable the plug-in is meant for. Recorded only; the stand-in host is not a
-    /// game process, so it does not filter on it.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class BepInProcess : Attribute
-    {
-        public BepInProcess(string ProcessName)
-        {
-            this.ProcessName = ProcessName;
-        }
-
-        public string ProcessName { get; protected set; }
     }
 }

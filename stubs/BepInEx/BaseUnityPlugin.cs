@@ -1,8 +1,8 @@
-// Part of the plain stand-in for BepInEx (the mod loader): the base class of every plug-in.
+// Part of the plain stand-in for BepInEx (the mod loader): the base class of every plug-in, what the loader knows of one, and its log.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using BepInEx.Bootstrap;
 using BepInEx.Configuration;
 using BepInEx.Logging;
@@ -10,10 +10,7 @@ using UnityEngine;
 
 namespace BepInEx
 {
-    /// <summary>
-    /// A plug-in is a MonoBehaviour that the loader creates on its own GameObject. Info, Logger
-    /// and Config are set up in the constructor, so they are usable inside Awake.
-    /// </summary>
+    /// <summary>Info, Logger and Config are set up in the constructor, so they are usable inside Awake.</summary>
     public abstract class BaseUnityPlugin : MonoBehaviour
     {
         protected BaseUnityPlugin()
@@ -21,48 +18,51 @@ namespace BepInEx
             Type type = GetType();
             BepInPlugin metadata = type.GetCustomAttributes(typeof(BepInPlugin), false).OfType<BepInPlugin>().FirstOrDefault()
                 ?? new BepInPlugin(type.FullName, type.Name, "0.0.0");
-
-            PluginInfo info;
-            if (Chainloader.PluginInfos.TryGetValue(metadata.GUID, out info) && (info.Instance == null || ReferenceEquals(info.Instance, this)))
+            if (!Chainloader.PluginInfos.TryGetValue(metadata.GUID, out PluginInfo info) || (info.Instance != null && !ReferenceEquals(info.Instance, this)))
             {
-                // The loader put the entry in before creating the plug-in.
-                info.Instance = this;
+                info = new PluginInfo { Metadata = metadata, Dependencies = PluginInfo.DependenciesOf(type) };
             }
-            else
-            {
-                info = new PluginInfo
-                {
-                    Metadata = metadata,
-                    Instance = this,
-                    TypeName = type.FullName,
-                    Location = SafeLocation(type.Assembly),
-                    Dependencies = type.GetCustomAttributes(typeof(BepInDependency), true).OfType<BepInDependency>().ToList(),
-                    Processes = type.GetCustomAttributes(typeof(BepInProcess), true).OfType<BepInProcess>().ToList()
-                };
-            }
+            info.Instance = this;
             Info = info;
             Logger = new ManualLogSource(metadata.Name);
-            Config = new ConfigFile(Path.Combine(Paths.ConfigPath, metadata.GUID + ".cfg"), false, metadata);
+            Config = new ConfigFile(Path.Combine(Chainloader.HostFolder, "config", metadata.GUID + ".cfg"), metadata);
         }
 
         public PluginInfo Info { get; }
-
         /// <summary>Protected in BepInEx; public here so the host and tests can read it.</summary>
         public ManualLogSource Logger { get; }
-
         /// <summary>The plug-in's own config file, &lt;host folder&gt;/config/&lt;GUID&gt;.cfg.</summary>
         public ConfigFile Config { get; }
+    }
 
-        internal static string SafeLocation(Assembly assembly)
+    public class PluginInfo
+    {
+        public BepInPlugin Metadata { get; internal set; }
+        public IEnumerable<BepInDependency> Dependencies { get; internal set; } = new List<BepInDependency>();
+        /// <summary>The created plug-in; null for a plug-in the host only lists as installed.</summary>
+        public BaseUnityPlugin Instance { get; internal set; }
+        internal static List<BepInDependency> DependenciesOf(Type type) => type.GetCustomAttributes(typeof(BepInDependency), true).OfType<BepInDependency>().ToList();
+
+        public override string ToString() => Metadata?.ToString() ?? base.ToString();
+    }
+}
+
+namespace BepInEx.Logging
+{
+    public class ManualLogSource
+    {
+        public ManualLogSource(string sourceName)
         {
-            try
-            {
-                return assembly.Location ?? "";
-            }
-            catch (NotSupportedException)
-            {
-                return "";
-            }
+            SourceName = sourceName;
         }
+
+        public string SourceName { get; }
+        private void Log(string level, object data) => Console.Error.WriteLine($"[{level,-7}:{SourceName,10}] {data}");
+
+        public void LogError(object data) => Log("Error", data);
+
+        public void LogWarning(object data) => Log("Warning", data);
+
+        public void LogInfo(object data) => Log("Info", data);
     }
 }

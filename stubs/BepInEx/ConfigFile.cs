@@ -1,279 +1,241 @@
-// Part of the plain stand-in for BepInEx (the mod loader): a config file that is really read and written.
+// Part of the plain stand-in for BepInEx (the mod loader): a config file that is really read and written, and its settings.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 
 namespace BepInEx.Configuration
 {
-    /// <summary>
-    /// A .cfg file of settings in sections. Bind reads a setting's value from the file; when the
-    /// file lacks it, the file is written with every setting (bound ones with their description,
-    /// type and default; unbound ones the file already held kept as they were).
-    /// </summary>
-    public class ConfigFile : IEnumerable<KeyValuePair<ConfigDefinition, ConfigEntryBase>>
+    /// <summary>A .cfg file of settings in sections; when saved, the settings nothing bound are kept as they were.</summary>
+    public class ConfigFile
     {
-        private readonly object ioLock = new object();
         private readonly BepInPlugin ownerMetadata;
-        private bool disableSaving;
+        private readonly Dictionary<ConfigDefinition, ConfigEntryBase> entries = new Dictionary<ConfigDefinition, ConfigEntryBase>();
+        private readonly Dictionary<ConfigDefinition, string> orphanedEntries = new Dictionary<ConfigDefinition, string>();
+        private bool loading;
 
-        public ConfigFile(string configPath, bool saveOnInit) : this(configPath, saveOnInit, null)
+        public ConfigFile(string configPath, BepInPlugin ownerMetadata)
         {
-        }
-
-        public ConfigFile(string configPath, bool saveOnInit, BepInPlugin ownerMetadata)
-        {
-            if (configPath == null)
-            {
-                throw new ArgumentNullException(nameof(configPath));
-            }
             ConfigFilePath = Path.GetFullPath(configPath);
             this.ownerMetadata = ownerMetadata;
-            if (File.Exists(ConfigFilePath))
+            if (!File.Exists(ConfigFilePath))
             {
-                Reload();
+                return;
             }
-            else if (saveOnInit)
+            string section = "";
+            foreach (string line in File.ReadAllLines(ConfigFilePath).Select(l => l.Trim()))
             {
-                Save();
+                int equals = line.IndexOf('=');
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                {
+                    section = line.Substring(1, line.Length - 2).Trim();
+                }
+                else if (!line.StartsWith("#") && equals >= 0)
+                {
+                    orphanedEntries[new ConfigDefinition(section, line.Substring(0, equals).Trim())] = line.Substring(equals + 1).Trim();
+                }
             }
         }
 
         public string ConfigFilePath { get; }
 
-        /// <summary>When on (the default), setting a bound value saves the file.</summary>
-        public bool SaveOnConfigSet { get; set; } = true;
+        public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description) =>
+            Bind(section, key, defaultValue, new ConfigDescription(description ?? ""));
 
-        /// <summary>The bound settings.</summary>
-        protected Dictionary<ConfigDefinition, ConfigEntryBase> Entries { get; } = new Dictionary<ConfigDefinition, ConfigEntryBase>();
-
-        /// <summary>Settings the file holds that nothing has bound (yet), as their text.</summary>
-        public Dictionary<ConfigDefinition, string> OrphanedEntries { get; } = new Dictionary<ConfigDefinition, string>();
-
-        public event EventHandler<SettingChangedEventArgs> SettingChanged;
-
-        public event EventHandler ConfigReloaded;
-
-        public int Count
-        {
-            get { lock (ioLock) { return Entries.Count; } }
-        }
-
-        public ICollection<ConfigDefinition> Keys
-        {
-            get { lock (ioLock) { return Entries.Keys.ToList(); } }
-        }
-
-        public ConfigEntryBase this[ConfigDefinition key]
-        {
-            get { lock (ioLock) { return Entries[key]; } }
-        }
-
-        public ConfigEntryBase this[string section, string key] => this[new ConfigDefinition(section, key)];
-
-        public bool ContainsKey(ConfigDefinition key)
-        {
-            lock (ioLock)
-            {
-                return Entries.ContainsKey(key);
-            }
-        }
-
-        public bool TryGetEntry<T>(string section, string key, out ConfigEntry<T> entry)
-        {
-            return TryGetEntry(new ConfigDefinition(section, key), out entry);
-        }
-
-        public bool TryGetEntry<T>(ConfigDefinition configDefinition, out ConfigEntry<T> entry)
-        {
-            lock (ioLock)
-            {
-                ConfigEntryBase found;
-                if (Entries.TryGetValue(configDefinition, out found))
-                {
-                    entry = found as ConfigEntry<T>;
-                    return entry != null;
-                }
-                entry = null;
-                return false;
-            }
-        }
-
-        public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
-        {
-            return Bind(new ConfigDefinition(section, key), defaultValue, new ConfigDescription(description ?? ""));
-        }
-
+        /// <summary>Creates the setting, or returns it when already bound; the file is written when it lacks the setting.</summary>
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, ConfigDescription configDescription = null)
         {
-            return Bind(new ConfigDefinition(section, key), defaultValue, configDescription);
-        }
-
-        /// <summary>
-        /// Creates the setting, or returns it when already bound with the same type. Its value
-        /// comes from the file when the file holds it; otherwise it is the default and the file
-        /// is written (when SaveOnConfigSet is on).
-        /// </summary>
-        public ConfigEntry<T> Bind<T>(ConfigDefinition configDefinition, T defaultValue, ConfigDescription configDescription = null)
-        {
-            if (configDefinition == null)
+            var definition = new ConfigDefinition(section, key);
+            if (entries.TryGetValue(definition, out ConfigEntryBase existing))
             {
-                throw new ArgumentNullException(nameof(configDefinition));
+                return (ConfigEntry<T>)existing;
             }
-            if (!TomlTypeConverter.CanConvert(typeof(T)))
+            var entry = new ConfigEntry<T>(this, definition, defaultValue, configDescription ?? new ConfigDescription(""));
+            entries[definition] = entry;
+            if (orphanedEntries.TryGetValue(definition, out string text))
             {
-                throw new ArgumentException($"Type {typeof(T)} is not supported by the config system. Supported types: string, bool, integer types, float, double, decimal and enums");
+                loading = true;
+                entry.SetSerializedValue(text);
+                loading = false;
+                orphanedEntries.Remove(definition);
             }
-            lock (ioLock)
-            {
-                ConfigEntryBase existing;
-                if (Entries.TryGetValue(configDefinition, out existing))
-                {
-                    var typed = existing as ConfigEntry<T>;
-                    if (typed == null)
-                    {
-                        throw new InvalidOperationException($"The setting {configDefinition} is already bound with type {existing.SettingType.Name}");
-                    }
-                    return typed;
-                }
-
-                var entry = new ConfigEntry<T>(this, configDefinition, defaultValue, configDescription);
-                Entries[configDefinition] = entry;
-
-                string text;
-                if (OrphanedEntries.TryGetValue(configDefinition, out text))
-                {
-                    disableSaving = true;
-                    try
-                    {
-                        entry.SetSerializedValue(text);
-                    }
-                    finally
-                    {
-                        disableSaving = false;
-                    }
-                    OrphanedEntries.Remove(configDefinition);
-                }
-                else if (SaveOnConfigSet)
-                {
-                    Save();
-                }
-                return entry;
-            }
-        }
-
-        /// <summary>Reads the file again: bound settings take its values, the rest are kept as orphans.</summary>
-        public void Reload()
-        {
-            lock (ioLock)
-            {
-                OrphanedEntries.Clear();
-                string section = "";
-                disableSaving = true;
-                try
-                {
-                    foreach (string rawLine in File.ReadAllLines(ConfigFilePath))
-                    {
-                        string line = rawLine.Trim();
-                        if (line.Length == 0 || line.StartsWith("#"))
-                        {
-                            continue;
-                        }
-                        if (line.StartsWith("[") && line.EndsWith("]"))
-                        {
-                            section = line.Substring(1, line.Length - 2).Trim();
-                            continue;
-                        }
-                        int equals = line.IndexOf('=');
-                        if (equals < 0)
-                        {
-                            continue;
-                        }
-                        string key = line.Substring(0, equals).Trim();
-                        string value = line.Substring(equals + 1).Trim();
-                        var definition = new ConfigDefinition(section, key, true);
-                        ConfigEntryBase entry;
-                        if (Entries.TryGetValue(definition, out entry))
-                        {
-                            entry.SetSerializedValue(value);
-                        }
-                        else
-                        {
-                            OrphanedEntries[definition] = value;
-                        }
-                    }
-                }
-                finally
-                {
-                    disableSaving = false;
-                }
-            }
-            ConfigReloaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>
-        /// Writes every setting: a [Section] header per section (sections in ordinal order), then
-        /// for each setting its description comments, "key = value" and a blank line.
-        /// </summary>
-        public void Save()
-        {
-            lock (ioLock)
-            {
-                string directory = Path.GetDirectoryName(ConfigFilePath);
-                if (!string.IsNullOrEmpty(directory))
-                {
-                    Directory.CreateDirectory(directory);
-                }
-
-                var all = Entries.Select(kv => new { Definition = kv.Key, Entry = kv.Value, Text = kv.Value.GetSerializedValue() })
-                    .Concat(OrphanedEntries.Select(kv => new { Definition = kv.Key, Entry = (ConfigEntryBase)null, Text = kv.Value }));
-
-                var writer = new StringWriter();
-                writer.NewLine = "\n";
-                if (ownerMetadata != null)
-                {
-                    writer.WriteLine($"## Settings file was created by plugin {ownerMetadata.Name} v{ownerMetadata.VersionString}");
-                    writer.WriteLine($"## Plugin GUID: {ownerMetadata.GUID}");
-                    writer.WriteLine();
-                }
-                foreach (var section in all.GroupBy(x => x.Definition.Section).OrderBy(g => g.Key, StringComparer.Ordinal))
-                {
-                    writer.WriteLine($"[{section.Key}]");
-                    writer.WriteLine();
-                    foreach (var item in section)
-                    {
-                        item.Entry?.WriteDescription(writer);
-                        writer.WriteLine($"{item.Definition.Key} = {item.Text}");
-                        writer.WriteLine();
-                    }
-                }
-                File.WriteAllText(ConfigFilePath, writer.ToString(), new UTF8Encoding(false));
-            }
-        }
-
-        internal void OnSettingChanged(object sender, ConfigEntryBase changedEntryBase)
-        {
-            if (changedEntryBase == null)
-            {
-                throw new ArgumentNullException(nameof(changedEntryBase));
-            }
-            if (SaveOnConfigSet && !disableSaving)
+            else
             {
                 Save();
             }
-            SettingChanged?.Invoke(sender, new SettingChangedEventArgs(changedEntryBase));
+            return entry;
         }
 
-        public IEnumerator<KeyValuePair<ConfigDefinition, ConfigEntryBase>> GetEnumerator()
+        /// <summary>Per section (in ordinal order) a [Section] header, then per setting its comments, "key = value" and a blank line.</summary>
+        public void Save()
         {
-            lock (ioLock)
+            if (loading)
             {
-                return Entries.ToList().GetEnumerator();
+                return;
+            }
+            var writer = new StringWriter { NewLine = "\n" };
+            if (ownerMetadata != null)
+            {
+                writer.WriteLine($"## Settings file was created by plugin {ownerMetadata.Name} v{ownerMetadata.VersionString}");
+                writer.WriteLine($"## Plugin GUID: {ownerMetadata.GUID}");
+                writer.WriteLine();
+            }
+            var all = entries.Select(kv => (definition: kv.Key, entry: kv.Value, text: kv.Value.GetSerializedValue()))
+                .Concat(orphanedEntries.Select(kv => (definition: kv.Key, entry: (ConfigEntryBase)null, text: kv.Value)));
+            foreach (var section in all.GroupBy(x => x.definition.Section).OrderBy(g => g.Key, StringComparer.Ordinal))
+            {
+                writer.WriteLine($"[{section.Key}]");
+                writer.WriteLine();
+                foreach (var item in section)
+                {
+                    item.entry?.WriteDescription(writer);
+                    writer.WriteLine($"{item.definition.Key} = {item.text}");
+                    writer.WriteLine();
+                }
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(ConfigFilePath));
+            File.WriteAllText(ConfigFilePath, writer.ToString(), new UTF8Encoding(false));
+        }
+    }
+
+    /// <summary>The section and key that name a setting.</summary>
+    public class ConfigDefinition
+    {
+        public ConfigDefinition(string section, string key)
+        {
+            Section = section;
+            Key = key;
+        }
+
+        public string Section { get; }
+        public string Key { get; }
+
+        public override bool Equals(object obj) => obj is ConfigDefinition other && Section == other.Section && Key == other.Key;
+        public override int GetHashCode() => (Section.GetHashCode() * 397) ^ Key.GetHashCode();
+        public override string ToString() => Section + "." + Key;
+    }
+
+    public abstract class ConfigEntryBase
+    {
+        protected ConfigEntryBase(ConfigDefinition definition, Type settingType, object defaultValue, ConfigDescription description)
+        {
+            Definition = definition;
+            SettingType = settingType;
+            DefaultValue = defaultValue;
+            Description = description;
+        }
+
+        public ConfigDefinition Definition { get; }
+        public ConfigDescription Description { get; }
+        public Type SettingType { get; }
+        public object DefaultValue { get; }
+        public abstract object BoxedValue { get; set; }
+
+        public string GetSerializedValue() => ToText(BoxedValue);
+
+        private static string ToText(object value) => value is bool b ? (b ? "true" : "false") : Convert.ToString(value, CultureInfo.InvariantCulture);
+
+        /// <summary>Reads bool, int, float or string; text that does not parse is ignored with a warning.</summary>
+        public void SetSerializedValue(string value)
+        {
+            try
+            {
+                BoxedValue = SettingType == typeof(float)
+                    ? float.Parse(value.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture)
+                    : Convert.ChangeType(value, SettingType, CultureInfo.InvariantCulture);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine($"[Warning:BepInEx] Config value of setting \"{Definition}\" could not be parsed and will be ignored. Reason: {e.Message}; Value: {value}");
             }
         }
 
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        internal void WriteDescription(TextWriter writer)
+        {
+            if (Description.Description.Length > 0)
+            {
+                foreach (string line in Description.Description.Replace("\r\n", "\n").Split('\n'))
+                {
+                    writer.WriteLine("## " + line);
+                }
+            }
+            writer.WriteLine("# Setting type: " + SettingType.Name);
+            writer.WriteLine("# Default value: " + ToText(DefaultValue));
+            if (Description.AcceptableValues != null)
+            {
+                writer.WriteLine(Description.AcceptableValues.ToDescriptionString());
+            }
+        }
+    }
+
+    public sealed class ConfigEntry<T> : ConfigEntryBase
+    {
+        private readonly ConfigFile file;
+        private T typedValue;
+
+        internal ConfigEntry(ConfigFile file, ConfigDefinition definition, T defaultValue, ConfigDescription description)
+            : base(definition, typeof(T), defaultValue, description)
+        {
+            this.file = file;
+            typedValue = Clamp(defaultValue);
+        }
+
+        /// <summary>Setting a different value saves the file.</summary>
+        public T Value
+        {
+            get => typedValue;
+            set
+            {
+                value = Clamp(value);
+                if (!Equals(typedValue, value))
+                {
+                    typedValue = value;
+                    file.Save();
+                }
+            }
+        }
+
+        public override object BoxedValue
+        {
+            get => Value;
+            set => Value = (T)value;
+        }
+
+        private T Clamp(T value) => Description.AcceptableValues != null ? (T)Description.AcceptableValues.Clamp(value) : value;
+    }
+
+    public class ConfigDescription
+    {
+        public ConfigDescription(string description, AcceptableValueBase acceptableValues = null)
+        {
+            Description = description;
+            AcceptableValues = acceptableValues;
+        }
+
+        public string Description { get; }
+        public AcceptableValueBase AcceptableValues { get; }
+    }
+
+    public abstract class AcceptableValueBase
+    {
+        public abstract object Clamp(object value);
+        public abstract string ToDescriptionString();
+    }
+
+    public class AcceptableValueRange<T> : AcceptableValueBase where T : IComparable
+    {
+        public AcceptableValueRange(T minValue, T maxValue)
+        {
+            MinValue = minValue;
+            MaxValue = maxValue;
+        }
+
+        public T MinValue { get; }
+        public T MaxValue { get; }
+
+        public override object Clamp(object value) => MinValue.CompareTo(value) > 0 ? MinValue : MaxValue.CompareTo(value) < 0 ? MaxValue : value;
+        public override string ToDescriptionString() => string.Format(CultureInfo.InvariantCulture, "# Acceptable value range: From {0} to {1}", MinValue, MaxValue);
     }
 }

@@ -1,5 +1,4 @@
 // Part of the plain stand-in for the optional CustomEmotesAPI mod: it keeps the armatures imported.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,31 +11,12 @@ namespace EmotesAPI
         {
             public GameObject bodyPrefab;
             public GameObject rigToAnimate;
-            public int meshPos;
-            public bool hideMeshes;
         }
 
         /// <summary>Stand-in extra: every pairing made, in order.</summary>
         public static List<ImportedArmature> importedArmatures = new List<ImportedArmature>();
 
-        /// <summary>Pairs the body with the rig that plays emotes for it.</summary>
-        public static void ImportArmature(GameObject bodyPrefab, GameObject rigToAnimate, int meshPos = 0, bool hideMeshes = true)
-        {
-            if (bodyPrefab == null)
-            {
-                throw new ArgumentNullException(nameof(bodyPrefab));
-            }
-            if (rigToAnimate == null)
-            {
-                throw new ArgumentNullException(nameof(rigToAnimate));
-            }
-            importedArmatures.Add(new ImportedArmature
-            {
-                bodyPrefab = bodyPrefab,
-                rigToAnimate = rigToAnimate,
-                meshPos = meshPos,
-                hideMeshes = hideMeshes
-            });
-        }
+        public static void ImportArmature(GameObject bodyPrefab, GameObject rigToAnimate, int meshPos = 0, bool hideMeshes = true) =>
+            importedArmatures.Add(new ImportedArmature { bodyPrefab = bodyPrefab, rigToAnimate = rigToAnimate });
     }
 }

@@ -356,7 +356,7 @@ namespace RoR2
                 if (builders.TryGetValue(key, out var build)) asset = build();
                 else if (typeof(T) == typeof(GameObject)) { var go = new GameObject(name); go.transform.SetParent(EngineHost.PrefabHolder, false); asset = go; }
                 else if (typeof(ScriptableObject).IsAssignableFrom(typeof(T))) asset = ScriptableObject.CreateInstance(typeof(T));
-                else asset = (UnityEngine.Object)Activator.CreateInstance(typeof(T));
+                else asset = (UnityEngine.Object)Activator.CreateInstance(typeof(T), true);
                 asset.name = name;
                 loaded[key] = asset;
             }

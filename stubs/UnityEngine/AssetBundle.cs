@@ -12,14 +12,8 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, Object>> assets = new List<KeyValuePair<string, Object>>();
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 
-        public bool isStreamedSceneAssetBundle => false;
-
         public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? Parse(File.ReadAllText(path), Path.GetFileName(path)) : null;
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path);
-        public static AssetBundle LoadFromFile(string path, uint crc, ulong offset) => LoadFromFile(path);
         public static AssetBundle LoadFromStream(Stream stream) { using (var r = new StreamReader(stream)) return Parse(r.ReadToEnd(), "bundle"); }
-        public static AssetBundle LoadFromStream(Stream stream, uint crc) => LoadFromStream(stream);
-        public static AssetBundle LoadFromMemory(byte[] binary) => LoadFromStream(new MemoryStream(binary));
 
         static AssetBundle Parse(string text, string bundleName)
         {
@@ -90,7 +84,7 @@ namespace UnityEngine
                 try { return a.GetTypes(); }
                 catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); }
                 catch { return new Type[0]; }
-            }).ToList();
+            }).Where(x => typeof(Object).IsAssignableFrom(x)).ToList(); // only the copies this stand-in was loaded with
             t = types.FirstOrDefault(x => x.FullName == name);
             if (t == null)
             {
@@ -115,8 +109,6 @@ namespace UnityEngine
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
             return null;
         }
-
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
         public Object LoadAsset(string name, Type type)
         {
@@ -130,21 +122,5 @@ namespace UnityEngine
                 }
             return null;
         }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object => new AssetBundleRequest(LoadAsset<T>(name));
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest(LoadAsset(name, type));
-        public Object[] LoadAllAssets() => assets.Select(kv => kv.Value).ToArray();
-        public T[] LoadAllAssets<T>() where T : Object => assets.Select(kv => AsType(kv.Value, typeof(T))).Where(x => x).Cast<T>().ToArray();
-        public Object[] LoadAllAssets(Type type) => assets.Select(kv => AsType(kv.Value, type)).Where(x => x).ToArray();
-        public string[] GetAllAssetNames() => assets.Select(kv => kv.Key).ToArray();
-        public string[] GetAllScenePaths() => new string[0];
-        public bool Contains(string name) => assets.Any(kv => NameMatches(kv.Key, name));
-        public void Unload(bool unloadAllLoadedObjects) { if (unloadAllLoadedObjects) foreach (var kv in assets) Destroy(kv.Value); }
-    }
-
-    public class AssetBundleRequest : AsyncOperation
-    {
-        public AssetBundleRequest(Object asset) { this.asset = asset; }
-        public Object asset { get; }
-        public Object[] allAssets => asset ? new[] { asset } : new Object[0];
     }
 }

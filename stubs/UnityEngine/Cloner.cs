@@ -13,20 +13,15 @@ namespace UnityEngine
         static readonly object Skip = new object();
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot)
         {
             if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
             if (srcGo is null)
             {
-                Object copy;
-                if (original is Material mat) copy = new Material(mat);
-                else
-                {
-                    copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                    var m = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-                    CopyFields(original, copy, m, m);
-                }
+                var copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                var m = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+                CopyFields(original, copy, m, m);
                 copy.name = original.name + "(Clone)";
                 Messages.Call(copy, "Awake");
                 return copy;
@@ -36,12 +31,7 @@ namespace UnityEngine
             var root = Build(srcGo, map, pairs);
             root.name = srcGo.name + "(Clone)";
             var rt = root.transform;
-            if (parent != null)
-            {
-                if (pos.HasValue) { rt.SetParent(parent, false); rt.position = pos.Value; rt.rotation = rot.Value; }
-                else if (worldStays) { rt.position = srcGo.transform.position; rt.rotation = srcGo.transform.rotation; rt.SetParent(parent, true); }
-                else rt.SetParent(parent, false);
-            }
+            if (parent != null) rt.SetParent(parent, false);
             else if (pos.HasValue) { rt.position = pos.Value; rt.rotation = rot.Value; }
             else if (!(srcGo.transform.parentRaw is null))
             {
@@ -57,11 +47,10 @@ namespace UnityEngine
 
         static GameObject Build(GameObject src, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
         {
-            var go = new GameObject(src.name) { layer = src.layer, tag = src.tag, isStatic = src.isStatic, hideFlags = src.hideFlags };
+            var go = new GameObject(src.name) { layer = src.layer };
             if (!src.activeSelf) go.SetActive(false);
             map[src] = go;
             var st = src.transform;
-            if (st is RectTransform) go.AddComponent<RectTransform>();
             go.transform.CopyLocal(st);
             map[st] = go.transform;
             pairs.Add(new KeyValuePair<Component, Component>(st, go.transform));

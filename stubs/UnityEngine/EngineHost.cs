@@ -1,6 +1,5 @@
 // Part of the plain stand-in for the Unity engine: the frame loop (EngineHost), message dispatch and destruction.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -13,12 +12,11 @@ namespace UnityEngine
         internal static readonly List<GameObject> liveObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Collider> colliders = new List<Collider>();
-        static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
+        static readonly List<Object> pendingDestroys = new List<Object>();
         static readonly Dictionary<SphereCollider, HashSet<Collider>> triggerInside = new Dictionary<SphereCollider, HashSet<Collider>>();
         static GameObject prefabHolder;
 
         public static int frameCount => Time.frameCount;
-        public static bool inStep { get; private set; }
 
         public static Transform PrefabHolder
         {
@@ -37,30 +35,29 @@ namespace UnityEngine
 
         public static void Step()
         {
-            inStep = true;
-            try
+            // As in Unity, behaviours added during a Start are started in the same frame.
+            for (bool any = true; any;)
             {
+                any = false;
                 foreach (var b in behaviours.ToArray())
                     if (b && !b.started && b.isActiveAndEnabled)
                     {
-                        b.started = true;
-                        if (Messages.Call(b, "Start") is IEnumerator e) b.StartCoroutine(e);
+                        any = b.started = true;
+                        Messages.Call(b, "Start");
                     }
-                CheckTriggers();
-                Phase("FixedUpdate");
-                Phase("Update");
-                foreach (var b in behaviours.ToArray())
-                {
-                    if (!b || b.coroutines.Count == 0) continue;
-                    if (!b.gameObject.activeInHierarchy) { b.StopAllCoroutines(); continue; }
-                    foreach (var co in b.coroutines.ToArray()) if (!co.done && co.Ready()) co.Advance();
-                }
-                Phase("LateUpdate");
-                Time.Advance();
-                Input.EndFrame();
-                ProcessDestroys(Time.timeDouble + 1e-6);
             }
-            finally { inStep = false; }
+            CheckTriggers();
+            Phase("FixedUpdate");
+            Phase("Update");
+            Phase("LateUpdate");
+            Time.Advance();
+            Input.EndFrame();
+            while (pendingDestroys.Count > 0)
+            {
+                var due = pendingDestroys.ToArray();
+                pendingDestroys.Clear();
+                foreach (var o in due) DestroyNow(o);
+            }
         }
 
         static void Phase(string message)
@@ -121,37 +118,9 @@ namespace UnityEngine
             if (!(c is MonoBehaviour mb) || mb.awoken) return;
             mb.awoken = true;
             Messages.Call(mb, "Awake");
-            RefreshEnabled(mb);
         }
 
-        internal static void RefreshEnabled(MonoBehaviour mb)
-        {
-            if (!mb.awoken || !mb) return;
-            bool now = mb.isActiveAndEnabled;
-            if (now == mb.onEnabledState) return;
-            mb.onEnabledState = now;
-            Messages.Call(mb, now ? "OnEnable" : "OnDisable");
-        }
-
-        internal static void RefreshEnabled(GameObject go)
-        {
-            if (go is null) return;
-            foreach (var c in go.components.ToArray()) if (c is MonoBehaviour mb) RefreshEnabled(mb);
-            foreach (var ch in go.transform.children.ToArray()) RefreshEnabled(ch.gameObjectRaw);
-        }
-
-        internal static void ScheduleDestroy(Object obj, float t) => pendingDestroys.Add(new KeyValuePair<Object, double>(obj, Time.timeDouble + Math.Max(0f, t)));
-
-        static void ProcessDestroys(double now)
-        {
-            while (true)
-            {
-                var due = pendingDestroys.Where(p => p.Value <= now).ToList();
-                if (due.Count == 0) return;
-                pendingDestroys.RemoveAll(p => p.Value <= now);
-                foreach (var p in due) if (p.Key) DestroyNow(p.Key);
-            }
-        }
+        internal static void ScheduleDestroy(Object obj) => pendingDestroys.Add(obj);
 
         internal static void DestroyNow(Object obj)
         {
@@ -160,7 +129,7 @@ namespace UnityEngine
             {
                 var all = new List<GameObject>();
                 Collect(go, all);
-                foreach (var g in all) foreach (var c in g.components.ToArray()) if (c is MonoBehaviour mb && mb) Teardown(mb);
+                foreach (var g in all) foreach (var c in g.components.ToArray()) if (c is MonoBehaviour mb && mb && mb.awoken) Messages.Call(mb, "OnDestroy");
                 go.transform.parentRaw?.children.Remove(go.transform);
                 go.transform.parentRaw = null;
                 foreach (var g in all)
@@ -173,18 +142,11 @@ namespace UnityEngine
             else if (obj is Component comp)
             {
                 if (comp is Transform) { DestroyNow(comp.gameObject); return; }
-                if (comp is MonoBehaviour mb) Teardown(mb);
+                if (comp is MonoBehaviour mb && mb.awoken) Messages.Call(mb, "OnDestroy");
                 comp.gameObject?.components.Remove(comp);
                 Unregister(comp);
             }
             else obj.destroyed = true;
-        }
-
-        static void Teardown(MonoBehaviour mb)
-        {
-            mb.StopAllCoroutines();
-            if (mb.onEnabledState) { mb.onEnabledState = false; Messages.Call(mb, "OnDisable"); }
-            if (mb.awoken) Messages.Call(mb, "OnDestroy");
         }
 
         static void Unregister(Component c)
@@ -226,12 +188,6 @@ namespace UnityEngine
             var m = Find(target.GetType(), name, 1);
             if (m != null && (arg == null || m.GetParameters()[0].ParameterType.IsInstanceOfType(arg))) return Invoke(m, target, new[] { arg });
             return Invoke(Find(target.GetType(), name, 0), target, null);
-        }
-
-        internal static void CallWithArg(object target, string name, object arg)
-        {
-            var m = Find(target.GetType(), name, 1);
-            if (m != null) Invoke(m, target, new[] { arg }); else Call(target, name);
         }
 
         static object Invoke(MethodInfo m, object target, object[] args)

@@ -938,6 +938,7 @@ namespace WispMod.Modules.Elite
                 self = gameObject.GetComponent<CharacterBody>();
                 selfHealthComponent = self.healthComponent;
                 self.baseMaxShield = self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
+                self.RecalculateStats();
                 originalMaxShield = self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
                 hasBeenSubtracted = false;
 

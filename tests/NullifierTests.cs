@@ -1,0 +1,66 @@
+using System.Linq;
+using RoR2;
+using RoR2.Skills;
+using StandIn;
+using UnityEngine;
+using WispMod.Modules;
+using WispMod.Modules.Elite;
+using Xunit;
+
+namespace WispMod.Tests
+{
+    public class NullifierTests
+    {
+        [Fact]
+        public void A_nullifier_elites_bubble_nullifies_the_players_skills_and_armours_the_other_monster()
+        {
+            if (Game.Isolate(this)) return;
+            Game.Start();
+            CharacterBody wisp = Game.Wisp(new Vector3(0f, 0f, 2f));
+            Host.SpawnMonster("BeetleBody", Vector3.zero, TeamIndex.Monster, AffixNullifier.instance.EliteEquipmentDef);
+            CharacterBody other = Game.Monster(-2f);
+            Host.Step();
+            SkillDef secondary = wisp.skillLocator.secondary.skillDef;
+            float armor = other.armor;
+
+            Host.Run(6f);
+            Assert.True(wisp.HasBuff(Buffs.nullifierDebuff));
+            foreach (GenericSkill skill in new[] { wisp.skillLocator.secondary, wisp.skillLocator.utility, wisp.skillLocator.special })
+                Assert.Same(Assets.captainNullifiedSkill, skill.skillDef);
+            Assert.True(other.HasBuff(Buffs.nullifierArmourBuff));
+            Assert.Equal(armor + Config.nullifierArmourBuff.Value, other.armor);
+
+            wisp.transform.position = new Vector3(0f, 0f, 100f);
+            Host.Run(Config.nullifierBaseDebuffLength.Value + 0.5f);
+            Assert.False(wisp.HasBuff(Buffs.nullifierDebuff));
+            Assert.Same(secondary, wisp.skillLocator.secondary.skillDef);
+            Assert.NotSame(Assets.captainNullifiedSkill, wisp.skillLocator.special.skillDef);
+        }
+
+        [Fact]
+        public void A_player_holding_the_aspect_blocks_hits_by_chance_and_the_tier_waits_for_ambient_level_one()
+        {
+            if (Game.Isolate(this)) return;
+            Game.Start();
+            CharacterBody wisp = Game.Wisp();
+            CharacterBody monster = Game.Monster(5f);
+            Host.Step();
+            wisp.master.inventory.SetEquipmentIndex(AffixNullifier.instance.EliteEquipmentDef.equipmentIndex);
+            Host.Step();
+
+            Config.nullifierBlockChance.Value = 100f;
+            float health = wisp.healthComponent.combinedHealth;
+            wisp.healthComponent.TakeDamage(new DamageInfo { damage = 100f, attacker = monster.gameObject, position = wisp.transform.position });
+            Assert.Equal(health, wisp.healthComponent.combinedHealth);
+            Config.nullifierBlockChance.Value = 0f;
+            wisp.healthComponent.TakeDamage(new DamageInfo { damage = 100f, attacker = monster.gameObject, position = wisp.transform.position });
+            Assert.Equal(health - 100f, wisp.healthComponent.combinedHealth);
+
+            CombatDirector.EliteTierDef tier = CombatDirector.eliteTiers.Single(t => t.eliteTypes.Contains(AffixNullifier.instance.EliteDef));
+            Run.instance.ambientLevel = 0f;
+            Assert.False(tier.isAvailable(SpawnCard.EliteRules.Default));
+            Run.instance.ambientLevel = 1f;
+            Assert.True(tier.isAvailable(SpawnCard.EliteRules.Default));
+        }
+    }
+}

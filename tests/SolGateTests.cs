@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using RoR2;
+using StandIn;
+using UnityEngine;
+using WispMod.Modules.Equipment;
+using WispMod.SkillStates.Wisp;
+using Xunit;
+
+namespace WispMod.Tests
+{
+    public class SolGateTests
+    {
+        private static void PressEquipment(CharacterBody body)
+        {
+            body.inputBank.activateEquipment.down = true;
+            Host.Step();
+            body.inputBank.activateEquipment.down = false;
+        }
+
+        /// <summary>The monster's health drops seen frame by frame over the given frames.</summary>
+        private static List<float> Drops(HealthComponent health, int frames)
+        {
+            var drops = new List<float>();
+            for (int i = 0; i < frames; i++)
+            {
+                float before = health.health;
+                Host.Step();
+                if (health.health != before) drops.Add(before - health.health);
+            }
+            return drops;
+        }
+
+        [Fact]
+        public void The_wisp_starts_with_Sol_Gate_whose_beam_burns_a_monster_ahead_until_a_skill_is_pressed()
+        {
+            if (Game.Isolate(this)) return;
+            Game.Start();
+            CharacterBody wisp = Game.Wisp();
+            HealthComponent monster = Game.Monster(20f).healthComponent;
+            Host.Step();
+
+            EquipmentDef solGate = EquipmentCatalog.GetEquipmentDef(EquipmentCatalog.FindEquipmentIndex("EQUIPMENT_SOL_GATE"));
+            Assert.Equal(solGate.equipmentIndex, wisp.inventory.currentEquipmentIndex);
+            CharacterModel model = BodyCatalog.FindBodyPrefab("WarframeWispBody").GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>();
+            Assert.Equal("Chest", model.itemDisplayRuleSet.FindDisplayRuleGroup(solGate).rules.Single().childName);
+
+            PressEquipment(wisp);
+            EntityStateMachine weapon = EntityStateMachine.FindByCustomName(wisp.gameObject, "Weapon");
+            Assert.IsType<SolGateState>(weapon.state);
+            Host.Run(0.95f);
+            Assert.Equal(monster.fullHealth, monster.health);
+            List<float> drops = Drops(monster, 60);
+            Assert.InRange(drops.Count, 12, 20);
+            Assert.All(drops, d => Assert.Equal(12f, d));
+
+            wisp.inputBank.skill1.down = true;
+            Host.Step(3);
+            wisp.inputBank.skill1.down = false;
+            Assert.IsNotType<SolGateState>(weapon.state);
+
+            // Another survivor fires through the handler.
+            CharacterBody other = Game.Ally(0f);
+            other.transform.position = new Vector3(3f, 0f, 0f);
+            other.inputBank.aimDirection = (monster.transform.position - other.transform.position).normalized;
+            other.master.inventory.GiveEquipmentString("EQUIPMENT_SOL_GATE");
+            Host.Step(30);
+            float health = monster.health;
+            PressEquipment(other);
+            Assert.NotNull(other.GetComponent<SolGate.SolGateHandler>());
+            Host.Run(0.95f);
+            Assert.Equal(health, monster.health);
+            drops = Drops(monster, 60);
+            Assert.InRange(drops.Count, 12, 20);
+            Assert.All(drops, d => Assert.Equal(12f, d));
+        }
+
+        [Fact]
+        public void An_activation_by_a_body_without_a_team_component_does_nothing()
+        {
+            if (Game.Isolate(this)) return;
+            Game.Start();
+            HealthComponent monster = Game.Monster(20f).healthComponent;
+            CharacterBody other = Game.Ally(0f);
+            other.master.inventory.GiveEquipmentString("EQUIPMENT_SOL_GATE");
+            Object.Destroy(other.teamComponent);
+            Host.Step();
+
+            PressEquipment(other);
+            Host.Run(3f);
+            Assert.Null(other.GetComponent<SolGate.SolGateHandler>());
+            Assert.Equal(monster.fullHealth, monster.health);
+        }
+    }
+}
