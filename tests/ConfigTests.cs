@@ -51,7 +51,7 @@ namespace WispMod.Tests
             Assert.Equal(("true", "true", "15"), (settings.Single(s => s.key == "solGateCanDrop").value,
                 settings.Single(s => s.key == "nullifierEnabled").value, settings.Single(s => s.key == "nullifierBlockChance").value));
 
-            // Without Risk of Options listed, no option is added and the plug-in loads.
+            // Without Risk of Options listed the plug-in loads and adds no option.
             Assert.NotNull(Chainloader.PluginInfos["com.BriviFen.WispMod"].Instance);
             Assert.Empty(ModSettingsManager.options);
         }

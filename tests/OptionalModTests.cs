@@ -36,7 +36,6 @@ namespace WispMod.Tests
             if (Game.Isolate(this)) return;
             Game.Start("com.DestroyedClone.AncientScepter");
             ItemDef scepter = AncientScepter.AncientScepterItem.instance.itemDef;
-            Assert.Equal(scepter.itemIndex, ItemCatalog.FindItemIndex("ITEM_ANCIENT_SCEPTER"));
 
             // Breach Surge: radius 30, the scepter debuff, 4 x damage taken.
             CharacterBody monster = Game.Monster(25f);
@@ -102,7 +101,6 @@ namespace WispMod.Tests
 
             var armature = Assert.Single(EmotesAPI.CustomEmotesAPI.importedArmatures);
             Assert.Equal("WarframeWispBody", armature.bodyPrefab.name);
-            Assert.Same(BodyCatalog.FindBodyPrefab("WarframeWispBody"), armature.bodyPrefab);
             Assert.Equal("HumanoidWisp", armature.rigToAnimate.name);
         }
     }

@@ -46,10 +46,12 @@ namespace WispMod.Tests
             Host.Step(2);
             Assert.Equal(Enumerable.Repeat((monster, 7.8f), 5), hits.Select(h => (h.victim, (float)System.Math.Round(h.damage, 4))));
             Assert.Equal(WispController.GunState.SHOOT, wisp.GetComponent<WispController>().gunState);
+            Assert.NotEmpty(Object.FindObjectsOfType<Tracer>());
 
             wisp.inputBank.skill1.down = false;
             Host.Run(0.5f);
             Assert.Equal(WispController.GunState.RUN, wisp.GetComponent<WispController>().gunState);
+            Assert.Empty(Object.FindObjectsOfType<Tracer>());
             Input.SetMouseScrollDelta(new Vector2(0f, 1f));
             Host.Step(3);
             Assert.Equal("POPCORN_WARFRAMEWISP_BODY_PRIMARY_GUN_SEMI_NAME", primary.skillDef.skillNameToken);
@@ -75,6 +77,10 @@ namespace WispMod.Tests
             Assert.InRange(primary.stock, 45, 59);
             Host.Run(0.5f);
             Assert.Equal(60, primary.stock);
+
+            Input.SetButton("DPadDown", true);
+            Host.Step(3);
+            Assert.Equal(("POPCORN_WARFRAMEWISP_BODY_PRIMARY_GUN_AUTO_NAME", 60), (primary.skillDef.skillNameToken, primary.stock));
         }
 
         [Fact]
@@ -96,8 +102,9 @@ namespace WispMod.Tests
             Assert.False(controller.isShootingNukor);
             Assert.False(Beam().isPlaying);
 
-            Host.Run(0.5f);
-            Assert.Equal(new[] { (first, 6f), (second, 3f), (third, 3f) }, hits.Take(3));
+            // Each hop forgets where it has been, so the third goes back to the nearest one.
+            Host.Run(0.6f);
+            Assert.Equal(new[] { (first, 6f), (second, 3f), (third, 3f), (second, 3f) }, hits.Take(4));
 
             // Left, alone: nothing within 30 units of the hit, so no orb goes out.
             Host.Run(2f);

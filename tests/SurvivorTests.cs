@@ -52,8 +52,9 @@ namespace WispMod.Tests
 
             SurvivorDef survivor = SurvivorCatalog.allSurvivorDefs.Single(s => s.bodyPrefab.name == "WarframeWispBody");
             Assert.Equal((prefix + "NAME", prefix + "DESCRIPTION"), (survivor.displayNameToken, survivor.descriptionToken));
-            Assert.Equal(new[] { "DEFAULT", "MASTERY", "VOID", "NOVA", "GHOSTSKIN", "NUKOR" },
-                wisp.modelLocator.modelTransform.GetComponent<ModelSkinController>().skins.Select(s => s.nameToken.Replace(prefix, "").Replace("_SKIN_NAME", "")));
+            Assert.Equal(new[] { "DEFAULT", "MASTERY@MASTERYUNLOCKABLE", "VOID@VOIDUNLOCKABLE", "NOVA@NOVAUNLOCKABLE", "GHOSTSKIN@GHOSTSKIN", "NUKOR@NUKOR" },
+                wisp.modelLocator.modelTransform.GetComponent<ModelSkinController>().skins.Select(s =>
+                    s.nameToken.Replace(prefix, "").Replace("_SKIN_NAME", "") + (s.unlockableDef ? "@" + s.unlockableDef.cachedName.Replace(prefix, "").Replace("_REWARD_ID", "") : "")));
         }
 
         [Fact]

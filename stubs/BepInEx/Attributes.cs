@@ -11,7 +11,7 @@ namespace BepInEx
         {
             this.GUID = GUID;
             this.Name = Name;
-            this.Version = System.Version.TryParse(Version ?? "", out Version parsed) ? parsed : null;
+            this.Version = System.Version.TryParse(Version ?? "", out System.Version parsed) ? parsed : null;
             VersionString = Version;
         }
 

@@ -41,8 +41,8 @@ namespace BepInEx
         public IEnumerable<BepInDependency> Dependencies { get; internal set; } = new List<BepInDependency>();
         /// <summary>The created plug-in; null for a plug-in the host only lists as installed.</summary>
         public BaseUnityPlugin Instance { get; internal set; }
-        internal static List<BepInDependency> DependenciesOf(Type type) => type.GetCustomAttributes(typeof(BepInDependency), true).OfType<BepInDependency>().ToList();
 
+        internal static List<BepInDependency> DependenciesOf(Type type) => type.GetCustomAttributes(typeof(BepInDependency), true).OfType<BepInDependency>().ToList();
         public override string ToString() => Metadata?.ToString() ?? base.ToString();
     }
 }
@@ -57,12 +57,10 @@ namespace BepInEx.Logging
         }
 
         public string SourceName { get; }
+
         private void Log(string level, object data) => Console.Error.WriteLine($"[{level,-7}:{SourceName,10}] {data}");
-
         public void LogError(object data) => Log("Error", data);
-
         public void LogWarning(object data) => Log("Warning", data);
-
         public void LogInfo(object data) => Log("Info", data);
     }
 }

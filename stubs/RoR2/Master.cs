@@ -38,7 +38,7 @@ namespace RoR2
                 if (family && variant < family.variants.Length) skills[i].SetBaseSkill(family.variants[variant].skillDef);
             }
             NetworkServer.Spawn(bodyInstanceObject);
-            body.OnInventoryChanged();
+            inventory.Changed();
             return body;
         }
 
@@ -82,7 +82,7 @@ namespace RoR2
         public void SetEquipmentIndex(EquipmentIndex index) { currentEquipmentIndex = index; Changed(); }
         public void GiveEquipmentString(string equipmentString) => SetEquipmentIndex(EquipmentCatalog.FindEquipmentIndex(equipmentString));
 
-        private void Changed()
+        internal void Changed()
         {
             CharacterMaster master = GetComponent<CharacterMaster>();
             if (master) master.OnInventoryChanged();
