@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using RoR2;
 using RoR2.ContentManagement;
 using UnityEngine;
@@ -29,11 +28,9 @@ namespace R2API
 
     public class ItemDisplayRuleDict
     {
-        public ItemDisplayRule[] DefaultRules { get; }
         public readonly Dictionary<string, ItemDisplayRule[]> Dictionary = new Dictionary<string, ItemDisplayRule[]>();
-        public ItemDisplayRuleDict(params ItemDisplayRule[] defaultRules) { DefaultRules = defaultRules; }
+        public ItemDisplayRuleDict(params ItemDisplayRule[] defaultRules) { }
         public void Add(string bodyPrefabName, params ItemDisplayRule[] rules) => Dictionary[bodyPrefabName] = rules;
-        public ItemDisplayRule[] this[string bodyPrefabName] => Dictionary.TryGetValue(bodyPrefabName, out var rules) ? rules : DefaultRules;
     }
 
     public class CustomEquipment
@@ -95,15 +92,6 @@ namespace R2API
         }
     }
 
-    public static class SoundAPI
-    {
-        public static class SoundBanks
-        {
-            public static readonly List<byte[]> banks = new List<byte[]>();
-            public static uint Add(byte[] bank) { banks.Add(bank); return (uint)banks.Count; }
-        }
-    }
-
     internal class R2APIContent : IContentPackProvider
     {
         private static bool registered;
@@ -131,18 +119,14 @@ namespace R2API
 
 namespace R2API.Utils
 {
-    public enum CompatibilityLevel { NoNeedForSync, EveryoneMustHaveMod }
-    public enum VersionStrictness { DifferentModVersionsAreOk, EveryoneNeedSameModVersion }
+    public enum CompatibilityLevel { EveryoneMustHaveMod = 1 }
+    public enum VersionStrictness { EveryoneNeedSameModVersion = 1 }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
     public class NetworkCompatibility : Attribute
     {
-        public CompatibilityLevel CompatibilityLevel { get; }
-        public VersionStrictness VersionStrictness { get; }
         public NetworkCompatibility(CompatibilityLevel compatibility = CompatibilityLevel.EveryoneMustHaveMod, VersionStrictness versionStrictness = VersionStrictness.EveryoneNeedSameModVersion)
         {
-            CompatibilityLevel = compatibility;
-            VersionStrictness = versionStrictness;
         }
     }
 }

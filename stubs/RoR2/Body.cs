@@ -14,11 +14,10 @@ namespace RoR2
         public string baseNameToken;
         public string subtitleNameToken;
         public Color bodyColor = Color.white;
-        public Texture portraitIcon;
         public float baseMaxHealth = 100f, levelMaxHealth, baseRegen, levelRegen, baseMaxShield, levelMaxShield;
-        public float baseMoveSpeed = 7f, levelMoveSpeed, baseAcceleration = 80f, baseJumpPower = 15f, levelJumpPower;
+        public float baseMoveSpeed = 7f, levelMoveSpeed;
         public float baseDamage = 12f, levelDamage, baseAttackSpeed = 1f, levelAttackSpeed, baseCrit = 1f, levelCrit;
-        public float baseArmor, levelArmor, sprintingSpeedMultiplier = 1.45f;
+        public float baseArmor, levelArmor;
         public int baseJumpCount = 1;
         public float level = 1f;
 
@@ -26,8 +25,6 @@ namespace RoR2
         public float regen { get; set; }
         public float maxShield { get; set; }
         public float moveSpeed { get; set; }
-        public float acceleration { get; set; }
-        public float jumpPower { get; set; }
         public float damage { get; set; }
         public float attackSpeed { get; set; }
         public float crit { get; set; }
@@ -49,18 +46,14 @@ namespace RoR2
         public InputBankTest inputBank => GetComponent<InputBankTest>();
         public SkillLocator skillLocator => GetComponent<SkillLocator>();
         public CharacterMotor characterMotor => GetComponent<CharacterMotor>();
-        public CharacterDirection characterDirection => GetComponent<CharacterDirection>();
         public ModelLocator modelLocator => GetComponent<ModelLocator>();
         public EquipmentSlot equipmentSlot => GetComponent<EquipmentSlot>();
         public HurtBox mainHurtBox => GetComponentInChildren<HurtBox>();
         public bool isPlayerControlled => master && master.GetComponent<PlayerCharacterMasterController>();
         public bool hasEffectiveAuthority => true;
         public NetworkInstanceId masterObjectId => master ? master.netId : NetworkInstanceId.Invalid;
-        public GameObject masterObject => master ? master.gameObject : null;
         public Vector3 corePosition => transform.position;
         public Vector3 footPosition => transform.position;
-        public float maxBarrier => 0f;
-        public string GetDisplayName() => Language.GetString(baseNameToken);
 
         public void Start()
         {
@@ -96,8 +89,6 @@ namespace RoR2
             regen = baseRegen + levelRegen * l;
             maxShield = baseMaxShield + levelMaxShield * l;
             moveSpeed = baseMoveSpeed + levelMoveSpeed * l;
-            acceleration = baseAcceleration;
-            jumpPower = baseJumpPower + levelJumpPower * l;
             damage = baseDamage + levelDamage * l;
             attackSpeed = baseAttackSpeed + levelAttackSpeed * l;
             crit = baseCrit + levelCrit * l;
@@ -110,7 +101,6 @@ namespace RoR2
         }
 
         public int GetBuffCount(BuffIndex index) => index >= 0 && (int)index < buffs.Length ? buffs[(int)index] : 0;
-        public int GetBuffCount(BuffDef def) => def ? GetBuffCount(def.buffIndex) : 0;
         public bool HasBuff(BuffIndex index) => GetBuffCount(index) > 0;
         public bool HasBuff(BuffDef def) => def && HasBuff(def.buffIndex);
         public void AddBuff(BuffDef def) { if (def) AddBuff(def.buffIndex); }
@@ -181,7 +171,6 @@ namespace RoR2
         public CharacterBody body => GetComponent<CharacterBody>();
         public bool alive => health > 0f;
         public float fullHealth => body ? body.maxHealth : 0f;
-        public float fullCombinedHealth => fullHealth + (body ? body.maxShield : 0f);
         public float combinedHealth => health + shield;
 
         public static class AssetReferences
@@ -260,13 +249,10 @@ namespace RoR2
             public bool down;
             public bool wasDown;
             public bool justPressed => down && !wasDown;
-            public bool justReleased => !down && wasDown;
-            public void PushState(bool newState) { wasDown = down; down = newState; }
         }
 
-        public ButtonState skill1, skill2, skill3, skill4, activateEquipment, jump, sprint, interact;
+        public ButtonState skill1, skill2, skill3, skill4, activateEquipment, jump, sprint;
         public Vector3 aimDirection = Vector3.forward;
-        public Vector3 moveVector;
         public Vector3 aimOrigin => transform.position;
         public Ray GetAimRay() => new Ray(aimOrigin, aimDirection);
 
@@ -281,7 +267,6 @@ namespace RoR2
     {
         public Vector3 velocity;
         public float mass = 100f;
-        public bool isGrounded = true;
         public KinematicCharacterMotor Motor => GetComponent<KinematicCharacterMotor>();
         public void ApplyForce(Vector3 force, bool alwaysApply = false, bool disableAirControlUntilCollision = false) => velocity += force / mass;
     }
@@ -295,8 +280,6 @@ namespace RoR2
     {
         public Transform modelTransform;
         public Transform modelBaseTransform;
-        public bool autoUpdateModelTransform = true;
-        public bool dontDetatchFromParent;
     }
 
     public class ChildLocator : MonoBehaviour
@@ -311,22 +294,12 @@ namespace RoR2
             foreach (NameTransformPair pair in transformPairs) if (pair.name == childName) return pair.transform;
             return GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == childName);
         }
-
-        public GameObject FindChildGameObject(string childName) { Transform t = FindChild(childName); return t ? t.gameObject : null; }
     }
 
     public class HurtBox : MonoBehaviour
     {
         public HealthComponent healthComponent;
-        public bool isBullseye = true;
         public float radius = 1f;
-        public TeamIndex teamIndex => healthComponent ? TeamComponent.GetObjectTeam(healthComponent.gameObject) : TeamIndex.None;
-    }
-
-    public class HurtBoxGroup : MonoBehaviour
-    {
-        public HurtBox[] hurtBoxes = new HurtBox[0];
-        public HurtBox mainHurtBox;
     }
 
     public class CharacterModel : MonoBehaviour
@@ -336,14 +309,12 @@ namespace RoR2
         {
             public Renderer renderer;
             public Material defaultMaterial;
-            public bool ignoreOverlays;
         }
 
         public const int maxOverlays = 6;
         public CharacterBody body;
         public ItemDisplayRuleSet itemDisplayRuleSet;
         public RendererInfo[] baseRendererInfos = new RendererInfo[0];
-        public bool autoPopulateLightInfos = true;
         public Material[] currentOverlays = new Material[maxOverlays];
         public int activeOverlayCount;
 
@@ -375,7 +346,7 @@ namespace RoR2
         public float distanceMaxSpeed;
     }
 
-    public enum ItemDisplayRuleType { ParentedPrefab, LimbMask }
+    public enum ItemDisplayRuleType { ParentedPrefab }
 
     [Serializable]
     public struct ItemDisplayRule
@@ -422,11 +393,5 @@ namespace RoR2
         }
 
         private bool PerformEquipmentAction(EquipmentDef equipmentDef) => On.RoR2.EquipmentSlot.Call_PerformEquipmentAction(this, equipmentDef, (s, e) => false);
-    }
-
-    public class SetStateOnHurt : MonoBehaviour
-    {
-        public EntityStateMachine targetStateMachine;
-        public bool canBeStunned = true;
     }
 }

@@ -9,17 +9,15 @@ namespace RoR2
 {
     public class BullseyeSearch
     {
-        public enum SortMode { None, Distance, Angle, DistanceAndAngle }
+        public enum SortMode { None, Distance, Angle }
         public TeamMask teamMaskFilter = TeamMask.all;
         public bool filterByLoS = true;
-        public bool filterByDistinctEntity;
         public Vector3 searchOrigin;
         public Vector3 searchDirection;
         public SortMode sortMode = SortMode.Distance;
         public float minDistanceFilter;
         public float maxDistanceFilter = float.PositiveInfinity;
         public float maxAngleFilter = 180f;
-        public GameObject viewer;
         private List<HurtBox> candidates = new List<HurtBox>();
 
         public void RefreshCandidates()
@@ -50,8 +48,8 @@ namespace RoR2
 
     public class BlastAttack
     {
-        public enum FalloffModel { None, Linear, SweetSpot }
-        public struct Result { public int hitCount; }
+        public enum FalloffModel { None }
+        public struct Result { }
         public GameObject attacker, inflictor;
         public TeamIndex teamIndex;
         public AttackerFiltering attackerFiltering;
@@ -68,7 +66,6 @@ namespace RoR2
         /// <summary>Hits each body of another team within the radius once.</summary>
         public Result Fire()
         {
-            int hits = 0;
             for (TeamIndex team = TeamIndex.Neutral; team < TeamIndex.Count; team++)
             {
                 if (team == teamIndex) continue;
@@ -78,7 +75,6 @@ namespace RoR2
                     if (!health || !health.alive || member.gameObject == attacker) continue;
                     Vector3 to = member.transform.position - position;
                     if (to.magnitude > radius) continue;
-                    hits++;
                     health.TakeDamage(new DamageInfo
                     {
                         attacker = attacker, inflictor = inflictor, crit = crit, damage = baseDamage, damageType = damageType,
@@ -87,7 +83,7 @@ namespace RoR2
                     });
                 }
             }
-            return new Result { hitCount = hits };
+            return new Result();
         }
     }
 
@@ -97,9 +93,8 @@ namespace RoR2
 
         public struct BulletHit
         {
-            public Vector3 direction, point, surfaceNormal;
+            public Vector3 direction, point;
             public float distance;
-            public Collider collider;
             public HurtBox hitHurtBox;
             public GameObject entityObject;
         }
@@ -184,27 +179,26 @@ namespace RoR2
     {
         public GameObject attackerObject, victimObject;
         public DotController.DotIndex dotIndex;
-        public float duration, damageMultiplier, totalDamage;
+        public float duration, damageMultiplier;
     }
 
     /// <summary>Keeps the damage-over-time stacks (index, time left) on its body.</summary>
     public class DotController : MonoBehaviour
     {
-        public enum DotIndex { None = -1, Bleed, Burn, Helfire, PercentBurn, Poison, Blight, SuperBleed, StrongerBurn }
+        public enum DotIndex { Bleed, Burn }
 
-        public class DotStack { public DotIndex dotIndex; public float timer; public GameObject attackerObject; }
+        public class DotStack { public DotIndex dotIndex; public float timer; }
 
         public readonly List<DotStack> dotStackList = new List<DotStack>();
 
         public static DotController FindDotController(GameObject victim) => victim ? victim.GetComponent<DotController>() : null;
-        public bool HasDotActive(DotIndex index) => dotStackList.Any(s => s.dotIndex == index);
         public int GetStackCount(DotIndex index) => dotStackList.Count(s => s.dotIndex == index);
 
         public static void InflictDot(ref InflictDotInfo info)
         {
             if (!info.victimObject) return;
             DotController controller = FindDotController(info.victimObject) ?? info.victimObject.AddComponent<DotController>();
-            controller.dotStackList.Add(new DotStack { dotIndex = info.dotIndex, timer = info.duration, attackerObject = info.attackerObject });
+            controller.dotStackList.Add(new DotStack { dotIndex = info.dotIndex, timer = info.duration });
         }
 
         public void FixedUpdate()

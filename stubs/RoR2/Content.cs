@@ -15,8 +15,6 @@ namespace RoR2
         public Color buffColor = Color.white;
         public bool canStack;
         public bool isDebuff;
-        public bool isHidden;
-        public bool isCooldown;
         public EliteDef eliteDef;
     }
 
@@ -32,16 +30,13 @@ namespace RoR2
         public string nameToken, pickupToken, descriptionToken, loreToken;
         public GameObject pickupModelPrefab;
         public Sprite pickupIconSprite;
-        public bool appearsInSinglePlayer = true, appearsInMultiPlayer = true, canDrop = true, enigmaCompatible, isBoss, isLunar;
+        public bool appearsInSinglePlayer = true, appearsInMultiPlayer = true, canDrop = true;
         public float cooldown = 45f;
-        public float dropOnDeathChance;
         public BuffDef passiveBuffDef;
-        public Color32 colorIndex;
     }
 
     public class EliteDef : ScriptableObject
     {
-        public EliteIndex eliteIndex = EliteIndex.None;
         public string modifierToken;
         public EquipmentDef eliteEquipmentDef;
         public Color32 color;
@@ -51,11 +46,9 @@ namespace RoR2
 
     public class UnlockableDef : ScriptableObject
     {
-        public UnlockableIndex index = UnlockableIndex.None;
         public string cachedName;
         public string nameToken;
         public Sprite achievementIcon;
-        public bool hidden;
         public Func<string> getHowToUnlockString = () => "";
         public Func<string> getUnlockedString = () => "";
     }
@@ -66,27 +59,21 @@ namespace RoR2
         public Sprite icon;
         public UnlockableDef unlockableDef;
         public GameObject rootObject;
-        public SkinDef[] baseSkins = new SkinDef[0];
-        public CharacterModel.RendererInfo[] rendererInfos = new CharacterModel.RendererInfo[0];
     }
 
     public class SurvivorDef : ScriptableObject
     {
-        public SurvivorIndex survivorIndex = SurvivorIndex.None;
         public string cachedName;
         public GameObject bodyPrefab;
         public GameObject displayPrefab;
         public Color primaryColor;
         public string displayNameToken, descriptionToken, outroFlavorToken, mainEndingEscapeFailureFlavorToken;
         public float desiredSortPosition;
-        public UnlockableDef unlockableDef;
-        public bool hidden;
     }
 
     public class EffectDef
     {
-        public GameObject prefab;
-        public EffectDef(GameObject prefab) { this.prefab = prefab; }
+        public EffectDef(GameObject prefab) { }
     }
 
     public class CombatDirector : MonoBehaviour
@@ -99,13 +86,12 @@ namespace RoR2
             public float costMultiplier;
             public EliteDef[] eliteTypes = new EliteDef[0];
             public Func<SpawnCard.EliteRules, bool> isAvailable = rules => true;
-            public bool canSelectWithoutAvailableEliteDef;
         }
     }
 
     public class SpawnCard : ScriptableObject
     {
-        public enum EliteRules { Default, ArtifactOnly, Lunar }
+        public enum EliteRules { Default }
     }
 
     /// <summary>The game's own content that the mod reads: a plain def per name.</summary>
@@ -137,8 +123,6 @@ namespace RoR2.ContentManagement
     public class NamedAssetCollection<T> : IEnumerable<T>
     {
         private readonly List<T> items = new List<T>();
-        public int Length => items.Count;
-        public T this[int i] => items[i];
         public void Add(T[] newItems) => items.AddRange(newItems);
         public void Add(IEnumerable<T> newItems) => items.AddRange(newItems);
         public IEnumerator<T> GetEnumerator() => items.GetEnumerator();
@@ -175,9 +159,7 @@ namespace RoR2.ContentManagement
 
     public class ReadOnlyContentPack
     {
-        private readonly ContentPack src;
-        public ReadOnlyContentPack(ContentPack src) { this.src = src; }
-        public string identifier => src.identifier;
+        public ReadOnlyContentPack(ContentPack src) { }
     }
 
     public class LoadStaticContentAsyncArgs { public void ReportProgress(float progress) { } }
@@ -236,7 +218,6 @@ namespace RoR2
         {
             BodyCatalog.bodyPrefabs = packs.SelectMany(p => p.bodyPrefabs).ToList();
             for (int i = 0; i < BodyCatalog.bodyPrefabs.Count; i++) BodyCatalog.bodyPrefabs[i].GetComponent<CharacterBody>().bodyIndex = (BodyIndex)i;
-            MasterCatalog.masterPrefabs = packs.SelectMany(p => p.masterPrefabs).ToList();
             BuffCatalog.buffDefs = packs.SelectMany(p => p.buffDefs).ToList();
             for (int i = 0; i < BuffCatalog.buffDefs.Count; i++) BuffCatalog.buffDefs[i].buffIndex = (BuffIndex)i;
             ItemCatalog.itemDefs = packs.SelectMany(p => p.itemDefs).ToList();
@@ -244,19 +225,13 @@ namespace RoR2
             EquipmentCatalog.equipmentDefs = packs.SelectMany(p => p.equipmentDefs).ToList();
             for (int i = 0; i < EquipmentCatalog.equipmentDefs.Count; i++) EquipmentCatalog.equipmentDefs[i].equipmentIndex = (EquipmentIndex)i;
             EliteCatalog.eliteDefs = packs.SelectMany(p => p.eliteDefs).ToList();
-            for (int i = 0; i < EliteCatalog.eliteDefs.Count; i++) EliteCatalog.eliteDefs[i].eliteIndex = (EliteIndex)i;
             UnlockableCatalog.unlockableDefs = packs.SelectMany(p => p.unlockableDefs).ToList();
-            for (int i = 0; i < UnlockableCatalog.unlockableDefs.Count; i++) UnlockableCatalog.unlockableDefs[i].index = (UnlockableIndex)i;
             SkillCatalog.skillDefs.Clear();
             SkillCatalog.skillDefs.AddRange(packs.SelectMany(p => p.skillDefs));
-            for (int i = 0; i < SkillCatalog.skillDefs.Count; i++) SkillCatalog.skillDefs[i].skillIndex = i;
             SkillCatalog.skillFamilies.Clear();
             SkillCatalog.skillFamilies.AddRange(packs.SelectMany(p => p.skillFamilies));
-            for (int i = 0; i < SkillCatalog.skillFamilies.Count; i++) SkillCatalog.skillFamilies[i].catalogIndex = i;
             EntityStateCatalog.stateTypes.Clear();
             EntityStateCatalog.stateTypes.AddRange(packs.SelectMany(p => p.entityStateTypes));
-            EffectCatalog.effectDefs = packs.SelectMany(p => p.effectDefs).ToList();
-            NetworkPrefabs.prefabs = packs.SelectMany(p => p.networkedObjectPrefabs).ToList();
             SurvivorCatalog.pending = packs.SelectMany(p => p.survivorDefs).ToList();
             SurvivorCatalog.Init();
         }
@@ -265,7 +240,6 @@ namespace RoR2
     public static class BodyCatalog
     {
         internal static List<GameObject> bodyPrefabs = new List<GameObject>();
-        public static int bodyCount => bodyPrefabs.Count;
         public static IEnumerable<GameObject> allBodyPrefabs => bodyPrefabs;
         public static BodyIndex FindBodyIndex(string bodyName) => (BodyIndex)bodyPrefabs.FindIndex(b => b.name == bodyName);
         public static GameObject FindBodyPrefab(string bodyName) => GetBodyPrefab(FindBodyIndex(bodyName));
@@ -273,16 +247,9 @@ namespace RoR2
         public static string GetBodyName(BodyIndex index) => GetBodyPrefab(index)?.name;
     }
 
-    public static class MasterCatalog
-    {
-        internal static List<GameObject> masterPrefabs = new List<GameObject>();
-        public static GameObject FindMasterPrefab(string name) => masterPrefabs.FirstOrDefault(m => m.name == name);
-    }
-
     public static class BuffCatalog
     {
         internal static List<BuffDef> buffDefs = new List<BuffDef>();
-        public static int buffCount => buffDefs.Count;
         public static BuffDef GetBuffDef(BuffIndex index) => index >= 0 && (int)index < buffDefs.Count ? buffDefs[(int)index] : null;
         public static BuffIndex FindBuffIndex(string name) => (BuffIndex)buffDefs.FindIndex(b => b.name == name);
     }
@@ -290,14 +257,11 @@ namespace RoR2
     public static class ItemCatalog
     {
         internal static List<ItemDef> itemDefs = new List<ItemDef>();
-        public static ItemDef GetItemDef(ItemIndex index) => index >= 0 && (int)index < itemDefs.Count ? itemDefs[(int)index] : null;
-        public static ItemIndex FindItemIndex(string name) => (ItemIndex)itemDefs.FindIndex(i => i.name == name);
     }
 
     public static class EquipmentCatalog
     {
         internal static List<EquipmentDef> equipmentDefs = new List<EquipmentDef>();
-        public static int equipmentCount => equipmentDefs.Count;
         public static EquipmentDef GetEquipmentDef(EquipmentIndex index) => index >= 0 && (int)index < equipmentDefs.Count ? equipmentDefs[(int)index] : null;
         public static EquipmentIndex FindEquipmentIndex(string name) => (EquipmentIndex)equipmentDefs.FindIndex(e => e.name == name);
     }
@@ -306,7 +270,6 @@ namespace RoR2
     {
         internal static List<EliteDef> eliteDefs = new List<EliteDef>();
         public static IEnumerable<EliteDef> allEliteDefs => eliteDefs;
-        public static EliteDef GetEliteDef(EliteIndex index) => index >= 0 && (int)index < eliteDefs.Count ? eliteDefs[(int)index] : null;
     }
 
     public static class UnlockableCatalog
@@ -315,29 +278,15 @@ namespace RoR2
         public static UnlockableDef GetUnlockableDef(string name) => unlockableDefs.FirstOrDefault(u => u.cachedName == name);
     }
 
-    public static class EffectCatalog
-    {
-        internal static List<EffectDef> effectDefs = new List<EffectDef>();
-        public static int effectCount => effectDefs.Count;
-    }
-
-    public static class NetworkPrefabs
-    {
-        internal static List<GameObject> prefabs = new List<GameObject>();
-        public static IReadOnlyList<GameObject> all => prefabs;
-    }
-
     public static class SurvivorCatalog
     {
         internal static List<SurvivorDef> pending = new List<SurvivorDef>();
         private static SurvivorDef[] survivorDefs = new SurvivorDef[0];
         public static IEnumerable<SurvivorDef> allSurvivorDefs => survivorDefs;
-        public static SurvivorDef FindSurvivorDef(string name) => survivorDefs.FirstOrDefault(s => s.cachedName == name);
 
         internal static void Init() => On.RoR2.SurvivorCatalog.Call_Init(() =>
         {
             survivorDefs = pending.ToArray();
-            for (int i = 0; i < survivorDefs.Length; i++) survivorDefs[i].survivorIndex = (SurvivorIndex)i;
         });
     }
 
@@ -378,7 +327,6 @@ namespace UnityEngine.AddressableAssets
     {
         private readonly T result;
         public AsyncOperationHandle(T result) { this.result = result; }
-        public T Result => result;
         public T WaitForCompletion() => result;
     }
 }

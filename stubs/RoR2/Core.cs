@@ -10,29 +10,24 @@ namespace RoR2
     public enum BuffIndex { None = -1 }
     public enum EquipmentIndex { None = -1 }
     public enum ItemIndex { None = -1 }
-    public enum EliteIndex { None = -1 }
-    public enum SurvivorIndex { None = -1 }
-    public enum UnlockableIndex { None = -1 }
-    public enum SkinIndex { None = -1 }
-    public enum DifficultyIndex { Invalid = -1, Easy, Normal, Hard, Count }
+    public enum DifficultyIndex { Normal = 1, Hard }
     public enum TeamIndex : sbyte { None = -1, Neutral, Player, Monster, Lunar, Void, Count }
-    public enum DamageColorIndex { Default, Poison, Heal }
-    public enum AttackerFiltering { Default, AlwaysHit, NeverHitSelf, AlwaysHitSelf }
-    public enum SkillSlot { None = -1, Primary, Secondary, Utility, Special }
+    public enum DamageColorIndex { Default }
+    public enum AttackerFiltering { Default }
+    public enum SkillSlot { Primary, Secondary, Utility, Special }
 
     [Flags]
     public enum DamageType : uint
     {
-        Generic = 0, NonLethal = 1, BypassArmor = 2, ResetCooldownsOnKill = 4, SlowOnHit = 8, Stun1s = 16,
-        IgniteOnHit = 32, BleedOnHit = 64, FallDamage = 128, BypassOneShotProtection = 256, Silent = 512
+        Generic = 0, NonLethal = 1, BypassArmor = 2, Stun1s = 16,
+        IgniteOnHit = 32, BleedOnHit = 64, FallDamage = 128, BypassOneShotProtection = 256
     }
 
-    public struct ProcChainMask { public uint mask; }
+    public struct ProcChainMask { }
 
     public struct TeamMask
     {
         public byte a;
-        public static readonly TeamMask none = default;
         public static TeamMask all { get { TeamMask m = default; for (var i = TeamIndex.Neutral; i < TeamIndex.Count; i++) m.AddTeam(i); return m; } }
         public static TeamMask allButNeutral { get { var m = all; m.RemoveTeam(TeamIndex.Neutral); return m; } }
         public bool HasTeam(TeamIndex t) => t >= 0 && t < TeamIndex.Count && (a & (1 << (int)t)) != 0;
@@ -71,25 +66,17 @@ namespace RoR2
 
     public class DamageReport
     {
-        public DamageInfo damageInfo;
         public HealthComponent victim;
         public CharacterBody victimBody;
-        public CharacterMaster victimMaster;
         public GameObject attacker;
         public CharacterBody attackerBody;
-        public CharacterMaster attackerMaster;
-        public float damageDealt;
 
         public DamageReport(DamageInfo damageInfo, HealthComponent victim, float damageDealt, float combinedHealthBeforeDamage)
         {
-            this.damageInfo = damageInfo;
             this.victim = victim;
-            this.damageDealt = damageDealt;
             victimBody = victim ? victim.body : null;
-            victimMaster = victimBody ? victimBody.master : null;
             attacker = damageInfo.attacker;
             attackerBody = attacker ? attacker.GetComponent<CharacterBody>() : null;
-            attackerMaster = attackerBody ? attackerBody.master : null;
         }
     }
 
@@ -119,8 +106,6 @@ namespace RoR2
         {
             if (!effectPrefab) return;
             GameObject effect = UnityEngine.Object.Instantiate(effectPrefab, effectData.origin, effectData.rotation);
-            Tracer tracer = effect.GetComponent<Tracer>();
-            if (tracer) { tracer.startPos = effectData.start; tracer.endPos = effectData.origin; }
         }
 
         public static void SimpleMuzzleFlash(GameObject effectPrefab, GameObject obj, string muzzleName, bool transmit)
@@ -135,14 +120,11 @@ namespace RoR2
     public class Tracer : MonoBehaviour
     {
         public GameObject beamObject;
-        public Vector3 startPos;
-        public Vector3 endPos;
     }
 
     public class BuffWard : NetworkBehaviour
     {
         public float radius;
-        public BuffDef buffDef;
         public float Networkradius { get => radius; set => radius = value; }
     }
 
@@ -157,10 +139,7 @@ namespace HG
 {
     public struct ReadOnlyArray<T>
     {
-        private readonly T[] src;
-        public ReadOnlyArray(T[] src) { this.src = src; }
-        public int Length => src.Length;
-        public T this[int i] => src[i];
+        public ReadOnlyArray(T[] src) { }
     }
 }
 
@@ -182,7 +161,6 @@ public static class AkSoundEngine
     private static uint lastId;
     public static readonly HashSet<uint> playing = new HashSet<uint>();
     public static uint PostEvent(uint eventId, GameObject gameObject) { playing.Add(++lastId); return lastId; }
-    public static uint PostEvent(string eventName, GameObject gameObject) => PostEvent(0u, gameObject);
     public static void StopPlayingID(uint playingId) => playing.Remove(playingId);
     public static void StopPlayingID(uint playingId, int transitionDuration) => playing.Remove(playingId);
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace EntityStates
 {
-    public enum InterruptPriority { Any, Skill, PrioritySkill, Pain, Stun, Frozen, Vehicle, Death }
+    public enum InterruptPriority { Any, Skill, PrioritySkill, Stun = 4 }
 
     [Serializable]
     public struct SerializableEntityStateType
@@ -25,14 +25,12 @@ namespace EntityStates
         public Transform transform => outer.transform;
         public bool isAuthority => true;
         public CharacterBody characterBody => gameObject.GetComponent<CharacterBody>();
-        public HealthComponent healthComponent => gameObject.GetComponent<HealthComponent>();
         public InputBankTest inputBank => gameObject.GetComponent<InputBankTest>();
         public SkillLocator skillLocator => gameObject.GetComponent<SkillLocator>();
         public CharacterMotor characterMotor => gameObject.GetComponent<CharacterMotor>();
         public CharacterDirection characterDirection => gameObject.GetComponent<CharacterDirection>();
         public ModelLocator modelLocator => gameObject.GetComponent<ModelLocator>();
         public TeamComponent teamComponent => gameObject.GetComponent<TeamComponent>();
-        public Rigidbody rigidbody => gameObject.GetComponent<Rigidbody>();
 
         public virtual void OnEnter() { }
         public virtual void OnExit() { }
@@ -44,7 +42,6 @@ namespace EntityStates
         protected static void Destroy(UnityEngine.Object obj) => UnityEngine.Object.Destroy(obj);
         protected Transform GetModelTransform() => modelLocator ? modelLocator.modelTransform : null;
         protected Animator GetModelAnimator() { Transform model = GetModelTransform(); return model ? model.GetComponent<Animator>() : null; }
-        protected ChildLocator GetModelChildLocator() { Transform model = GetModelTransform(); return model ? model.GetComponent<ChildLocator>() : null; }
         protected Ray GetAimRay() => inputBank ? inputBank.GetAimRay() : new Ray(transform.position, transform.forward);
         protected TeamIndex GetTeam() => TeamComponent.GetObjectTeam(gameObject);
 
@@ -55,7 +52,6 @@ namespace EntityStates
             if (animator && duration > 0f) animator.SetFloat(playbackRateParam, 1f / duration);
             Play(layerName, animationStateName);
         }
-        protected void PlayCrossfade(string layerName, string animationStateName, float crossfadeDuration) => Play(layerName, animationStateName);
         protected void PlayCrossfade(string layerName, string animationStateName, string playbackRateParam, float duration, float crossfadeDuration) =>
             PlayAnimation(layerName, animationStateName, playbackRateParam, duration);
 
@@ -68,7 +64,7 @@ namespace EntityStates
 
     public class BaseState : EntityState
     {
-        protected float damageStat, attackSpeedStat = 1f, critStat, moveSpeedStat;
+        protected float damageStat, attackSpeedStat = 1f, moveSpeedStat;
 
         public override void OnEnter()
         {
@@ -76,7 +72,6 @@ namespace EntityStates
             if (!body) return;
             damageStat = body.damage;
             attackSpeedStat = body.attackSpeed;
-            critStat = body.crit;
             moveSpeedStat = body.moveSpeed;
         }
 
@@ -87,7 +82,6 @@ namespace EntityStates
 
     public class BaseSkillState : BaseState
     {
-        public GenericSkill activatorSkillSlot;
     }
 
     public class Idle : EntityState { }
@@ -112,13 +106,6 @@ namespace EntityStates
         {
             if (skill && skill.skillDef && (skill.skillDef.mustKeyPress ? button.justPressed : button.down)) skill.ExecuteIfReady();
         }
-    }
-
-    public class StunState : BaseState
-    {
-        public float stunDuration = 1f;
-        public override void FixedUpdate() { base.FixedUpdate(); if (fixedAge >= stunDuration) outer.SetNextStateToMain(); }
-        public override InterruptPriority GetMinimumInterruptPriority() => InterruptPriority.Frozen;
     }
 }
 

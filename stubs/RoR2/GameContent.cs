@@ -1,6 +1,5 @@
 // Part of the plain stand-in for the game (RoR2): the game's own bodies, masters, buffs and items that the
 // mod builds on or meets, built from the stand-in's components.
-using System.Collections.Generic;
 using System.Linq;
 using EntityStates;
 using KinematicCharacterController;
@@ -81,7 +80,6 @@ namespace RoR2
             bodyMachine.customName = "Body";
             bodyMachine.initialStateType = bodyMachine.mainStateType = new SerializableEntityStateType(typeof(GenericCharacterMain));
             body.AddComponent<EntityStateMachine>().customName = "Weapon";
-            body.AddComponent<SetStateOnHurt>().targetStateMachine = bodyMachine;
             SkillLocator skills = body.AddComponent<SkillLocator>();
             GenericSkill[] slots = Enumerable.Range(0, 4).Select(_ => body.AddComponent<GenericSkill>()).ToArray();
             foreach (GenericSkill slot in slots) { slot._skillFamily = genericFamily; slot.baseSkill = genericSkill; }

@@ -1,7 +1,6 @@
 // The host's part of the plain stand-in: the calls the game would make (load the plug-ins, load content,
 // start a run with the local user, spawn survivors and monsters, step frames, end the run), shared by the
 // example and the tests.
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using BepInEx.Bootstrap;

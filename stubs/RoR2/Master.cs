@@ -1,6 +1,5 @@
 // Part of the plain stand-in for the game (RoR2): masters, inventories, summons, runs and global events.
 using System;
-using System.Collections.Generic;
 using RoR2.Skills;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -69,7 +68,6 @@ namespace RoR2
         public int GetItemCount(ItemIndex index) => index >= 0 && (int)index < items.Length ? items[(int)index] : 0;
         public int GetItemCount(ItemDef def) => def ? GetItemCount(def.itemIndex) : 0;
         public void GiveItem(ItemDef def, int count = 1) { if (def) GiveItem(def.itemIndex, count); }
-        public void RemoveItem(ItemDef def, int count = 1) { if (def) GiveItem(def.itemIndex, -Math.Min(count, GetItemCount(def))); }
 
         public void GiveItem(ItemIndex index, int count = 1)
         {
@@ -155,16 +153,15 @@ namespace RoR2
     public class DifficultyDef
     {
         public bool countsAsHardMode;
-        public string nameToken;
     }
 
     public static class DifficultyCatalog
     {
         private static readonly DifficultyDef[] defs =
         {
-            new DifficultyDef { nameToken = "DIFFICULTY_EASY_NAME" },
-            new DifficultyDef { nameToken = "DIFFICULTY_NORMAL_NAME" },
-            new DifficultyDef { nameToken = "DIFFICULTY_HARD_NAME", countsAsHardMode = true },
+            new DifficultyDef(),
+            new DifficultyDef(),
+            new DifficultyDef { countsAsHardMode = true },
         };
         public static DifficultyDef GetDifficultyDef(DifficultyIndex index) => index >= 0 && (int)index < defs.Length ? defs[(int)index] : null;
     }

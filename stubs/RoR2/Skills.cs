@@ -13,7 +13,6 @@ namespace RoR2.Skills
         public string skillNameToken;
         public string skillDescriptionToken;
         public string[] keywordTokens = new string[0];
-        public Sprite icon;
         public string activationStateMachineName = "Weapon";
         public SerializableEntityStateType activationState;
         public InterruptPriority interruptPriority = InterruptPriority.Any;
@@ -22,16 +21,9 @@ namespace RoR2.Skills
         public int rechargeStock = 1;
         public int requiredStock = 1;
         public int stockToConsume = 1;
-        public bool beginSkillCooldownOnSkillEnd;
         public bool fullRestockOnAssign = true;
-        public bool dontAllowPastMaxStocks;
         public bool resetCooldownTimerOnUse;
-        public bool isCombatSkill = true;
         public bool mustKeyPress;
-        public bool canceledFromSprinting;
-        public bool cancelSprintingOnActivation = true;
-        public bool forceSprintDuringState;
-        public int skillIndex = -1;
 
         public virtual bool IsReady(GenericSkill skillSlot) => skillSlot.stock >= requiredStock;
 
@@ -41,7 +33,6 @@ namespace RoR2.Skills
         public virtual void OnExecute(GenericSkill skillSlot)
         {
             EntityState state = EntityStateCatalog.InstantiateState(activationState);
-            if (state is BaseSkillState skillState) skillState.activatorSkillSlot = skillSlot;
             skillSlot.stateMachine.SetInterruptState(state, interruptPriority);
             skillSlot.stock -= stockToConsume;
             if (resetCooldownTimerOnUse) skillSlot.rechargeStopwatch = 0f;
@@ -55,12 +46,10 @@ namespace RoR2.Skills
         {
             public SkillDef skillDef;
             public UnlockableDef unlockableDef;
-            public ViewablesCatalog.Node viewableNode;
         }
 
         public Variant[] variants = new Variant[0];
         public uint defaultVariantIndex;
-        public int catalogIndex = -1;
         public SkillDef defaultSkillDef => variants.Length > defaultVariantIndex ? variants[defaultVariantIndex].skillDef : null;
     }
 
@@ -69,8 +58,6 @@ namespace RoR2.Skills
         internal static readonly List<SkillDef> skillDefs = new List<SkillDef>();
         internal static readonly List<SkillFamily> skillFamilies = new List<SkillFamily>();
         public static IEnumerable<SkillDef> allSkillDefs => skillDefs;
-        public static SkillDef GetSkillDef(int index) => index >= 0 && index < skillDefs.Count ? skillDefs[index] : null;
-        public static int FindSkillIndexByName(string name) => skillDefs.FindIndex(s => s.skillName == name);
     }
 }
 
@@ -78,19 +65,9 @@ namespace RoR2
 {
     using RoR2.Skills;
 
-    public static class ViewablesCatalog
-    {
-        public class Node
-        {
-            public string name;
-            public bool shouldShowUnviewed;
-            public Node(string name, bool isFolder, Node parent = null) { this.name = name; }
-        }
-    }
-
     public class GenericSkill : MonoBehaviour
     {
-        public enum SkillOverridePriority { Default, Loadout, Upgrade, Replacement, Contextual, Network }
+        public enum SkillOverridePriority { Loadout = 1, Upgrade, Replacement, Contextual }
 
         public SkillFamily _skillFamily;
         public string skillName;
@@ -104,8 +81,6 @@ namespace RoR2
         public SkillDef skillDef => current;
         public SkillDef defaultSkillDef => _skillFamily ? _skillFamily.defaultSkillDef : null;
         public int maxStock => current ? current.baseMaxStock : 0;
-        public float baseRechargeInterval => current ? current.baseRechargeInterval : 0f;
-        public CharacterBody characterBody => GetComponent<CharacterBody>();
         public EntityStateMachine stateMachine => current ? EntityStateMachine.FindByCustomName(gameObject, current.activationStateMachineName) : null;
 
         public void Awake()
@@ -150,8 +125,6 @@ namespace RoR2
         }
 
         public void AddOneStock() => stock = Mathf.Min(stock + 1, maxStock);
-        public void RemoveAllStocks() => stock = 0;
-        public bool IsReady() => current && current.IsReady(this);
 
         public bool ExecuteIfReady()
         {
@@ -169,8 +142,6 @@ namespace RoR2
             public bool enabled;
             public string skillNameToken;
             public string skillDescriptionToken;
-            public string keywordToken;
-            public Sprite icon;
         }
 
         public GenericSkill primary, secondary, utility, special;

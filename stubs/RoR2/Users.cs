@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 namespace RoR2
 {
@@ -37,7 +36,6 @@ namespace RoR2
 
     public class UserProfile
     {
-        public string name = "Player";
         public Loadout loadout = new Loadout();
         private readonly HashSet<UnlockableDef> unlocks = new HashSet<UnlockableDef>();
         public bool HasUnlockable(UnlockableDef def) => !def || unlocks.Contains(def);
@@ -55,27 +53,21 @@ namespace RoR2
     public static class LocalUserManager
     {
         internal static readonly List<LocalUser> users = new List<LocalUser>();
-        public static IReadOnlyList<LocalUser> readOnlyLocalUsersList => users;
         public static LocalUser GetFirstLocalUser() => users.FirstOrDefault();
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class RegisterAchievementAttribute : Attribute
     {
-        public readonly string identifier, unlockableRewardIdentifier, prerequisiteAchievementIdentifier;
-        public readonly Type serverTrackerType;
+        public readonly string unlockableRewardIdentifier;
         public RegisterAchievementAttribute(string identifier, string unlockableRewardIdentifier, string prerequisiteAchievementIdentifier, Type serverTrackerType = null)
         {
-            this.identifier = identifier;
             this.unlockableRewardIdentifier = unlockableRewardIdentifier;
-            this.prerequisiteAchievementIdentifier = prerequisiteAchievementIdentifier;
-            this.serverTrackerType = serverTrackerType;
         }
     }
 
     public class AchievementDef
     {
-        public string identifier;
         public string unlockableRewardIdentifier;
     }
 
@@ -90,16 +82,10 @@ namespace RoR2
                 if (attribute == null || type.IsAbstract) continue;
                 var achievement = (RoR2.Achievements.BaseAchievement)Activator.CreateInstance(type, true);
                 achievement.localUser = user;
-                achievement.achievementDef = new AchievementDef { identifier = attribute.identifier, unlockableRewardIdentifier = attribute.unlockableRewardIdentifier };
+                achievement.achievementDef = new AchievementDef { unlockableRewardIdentifier = attribute.unlockableRewardIdentifier };
                 user.achievements.Add(achievement);
                 achievement.OnInstall();
             }
-        }
-
-        public static void UninstallAll(LocalUser user)
-        {
-            foreach (var achievement in user.achievements) achievement.OnUninstall();
-            user.achievements.Clear();
         }
 
         /// <summary>Follows the local player's body each frame, as the game's achievement tracker does.</summary>
