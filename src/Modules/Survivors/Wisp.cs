@@ -175,9 +175,8 @@ namespace WispMod.Modules.Survivors
                 special.mustKeyPress = true;
             }
 
-            // Started by messages rather than skills.
+            // Started by a message rather than a skill.
             States.entityStates.Add(typeof(MotePlacementAnimState));
-            States.entityStates.Add(typeof(WillOWispReactivate));
 
             skillLocator.primary = AddSkillFamily("Primary", new SkillFamily.Variant { skillDef = fulminAutoSkillDef }, new SkillFamily.Variant { skillDef = nukorSkillDef, unlockableDef = nukorUnlockable });
             skillLocator.secondary = AddSkillFamily("Secondary", new SkillFamily.Variant { skillDef = healthmoteSkillDef });
