@@ -122,17 +122,11 @@ namespace WispMod.Modules
 
             foreach (ConfigEntry<float> entry in floatEntries)
             {
-                float min = 0f;
-                float max = 100f;
-                AcceptableValueRange<float> range = entry.Description.AcceptableValues as AcceptableValueRange<float>;
-                if (range != null)
-                {
-                    min = range.MinValue;
-                    max = range.MaxValue;
-                }
+                // Every float is bound with its range (BindFloat), and the slider spans it.
+                AcceptableValueRange<float> range = (AcceptableValueRange<float>)entry.Description.AcceptableValues;
                 // Whole-number ranges show no decimals; fractions show two.
-                string format = entry == nullifierBlockChance ? "{0:0}%" : (max <= 1f ? "{0:0.00}" : "{0:0.#}");
-                ModSettingsManager.AddOption(new SliderOption(entry, new SliderConfig { min = min, max = max, formatString = format }));
+                string format = entry == nullifierBlockChance ? "{0:0}%" : (range.MaxValue <= 1f ? "{0:0.00}" : "{0:0.#}");
+                ModSettingsManager.AddOption(new SliderOption(entry, new SliderConfig { min = range.MinValue, max = range.MaxValue, formatString = format }));
             }
         }
 

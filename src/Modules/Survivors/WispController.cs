@@ -38,7 +38,29 @@ namespace WispMod.Modules.Survivors
         public static int currentnumberofmotes = 0;
         public static int maxnumberofmotes = 6;
         public int backupaddition = 0;
-        public Transform targettedMote;
+        /// <summary>
+        /// The player's own mote nearest the aim, within 30 degrees of it; none when no mote of
+        /// theirs stands there. Looked up when read, since only Breach Surge's hold asks for it.
+        /// </summary>
+        public Transform targettedMote
+        {
+            get
+            {
+                Ray aimRay = body.inputBank.GetAimRay();
+                float bestAngle = 30f;
+                Transform target = null;
+                foreach (MoteController mote in FindObjectsOfType<MoteController>())
+                {
+                    float angle = Vector3.Angle(aimRay.direction, mote.transform.position - aimRay.origin);
+                    if (mote.netID == body.masterObjectId && angle < bestAngle)
+                    {
+                        bestAngle = angle;
+                        target = mote.transform;
+                    }
+                }
+                return target;
+            }
+        }
 
         public float wispStopwatch;
         public Vector3 originalLoc;
@@ -114,7 +136,6 @@ namespace WispMod.Modules.Survivors
             {
                 secondary.UnsetSkillOverride(this, Wisp.emptyMoteSkillDef, GenericSkill.SkillOverridePriority.Replacement);
             }
-            FindTargettedMote();
 
             if (hasFiredClone)
             {
@@ -173,26 +194,6 @@ namespace WispMod.Modules.Survivors
             {
                 ammoRechargeStopwatch -= StaticValues.fulminRechargeInterval;
                 primary.stock++;
-            }
-        }
-
-        /// <summary>
-        /// The player's own mote nearest the aim, within 30 degrees of it; none when no mote of
-        /// theirs stands there.
-        /// </summary>
-        private void FindTargettedMote()
-        {
-            Ray aimRay = body.inputBank.GetAimRay();
-            float bestAngle = 30f;
-            targettedMote = null;
-            foreach (MoteController mote in FindObjectsOfType<MoteController>())
-            {
-                float angle = Vector3.Angle(aimRay.direction, mote.transform.position - aimRay.origin);
-                if (mote.netID == body.masterObjectId && angle < bestAngle)
-                {
-                    bestAngle = angle;
-                    targettedMote = mote.transform;
-                }
             }
         }
 
