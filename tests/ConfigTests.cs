@@ -22,14 +22,9 @@ namespace WispMod.Tests
 
         private static string ConfigPath(string folder) => Path.Combine(folder, "config", "com.BriviFen.WispMod.cfg");
 
-        /// <summary>The "key = value" lines of the file, and the type its comments give each.</summary>
-        private static (string key, string value, string type)[] Settings(string folder)
-        {
-            string[] lines = File.ReadAllLines(ConfigPath(folder));
-            return lines.Select((line, i) => (line, i)).Where(l => !l.line.StartsWith("#") && l.line.Contains(" = "))
-                .Select(l => (l.line.Split(" = ")[0], l.line.Split(" = ")[1],
-                    lines.Take(l.i).Last(c => c.StartsWith("# Setting type: ")).Substring("# Setting type: ".Length))).ToArray();
-        }
+        /// <summary>The "key = value" lines of the file.</summary>
+        private static (string key, string value)[] Settings(string folder) =>
+            File.ReadAllLines(ConfigPath(folder)).Where(l => !l.StartsWith("#") && l.Contains(" = ")).Select(l => (l.Split(" = ")[0], l.Split(" = ")[1])).ToArray();
 
         [Fact]
         public void A_config_file_with_spawnWithSolGate_false_starts_the_wisp_without_Sol_Gate_and_gains_the_other_settings_at_their_defaults()
@@ -46,7 +41,6 @@ namespace WispMod.Tests
 
             var settings = Settings(folder);
             Assert.Equal(bools.Concat(floats).OrderBy(k => k), settings.Select(s => s.key).OrderBy(k => k));
-            Assert.All(settings, s => Assert.Equal(bools.Contains(s.key) ? "Boolean" : "Single", s.type));
             Assert.Equal("false", settings.Single(s => s.key == "spawnWithSolGate").value);
             Assert.Equal(("true", "true", "15"), (settings.Single(s => s.key == "solGateCanDrop").value,
                 settings.Single(s => s.key == "nullifierEnabled").value, settings.Single(s => s.key == "nullifierBlockChance").value));

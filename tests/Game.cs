@@ -58,7 +58,13 @@ namespace WispMod.Tests
 
         public static CharacterBody Ally(float z) => Host.SpawnMonster("CommandoBody", new Vector3(0f, 0f, z), TeamIndex.Player);
 
-        public static void Hold(ref InputBankTest.ButtonState button, bool down) => button.down = down;
+        /// <summary>Holds a button down for the given frames, then lets it go.</summary>
+        public static void Press(ref InputBankTest.ButtonState button, int frames = 1)
+        {
+            button.down = true;
+            Host.Step(frames);
+            button.down = false;
+        }
 
         /// <summary>Chooses a skill variant for the Wisp in the local user's loadout.</summary>
         public static void Choose(int slot, uint variant) =>

@@ -10,22 +10,6 @@ namespace WispMod.Tests
 {
     public class MoteTests
     {
-        private static void Hold(CharacterBody wisp)
-        {
-            wisp.inputBank.skill2.down = true;
-            Host.Run(1f);
-            wisp.inputBank.skill2.down = false;
-            Host.Step(2);
-        }
-
-        private static void Tap(CharacterBody wisp)
-        {
-            wisp.inputBank.skill2.down = true;
-            Host.Step(3);
-            wisp.inputBank.skill2.down = false;
-            Host.Run(0.5f);
-        }
-
         private static MoteController[] Motes() => Object.FindObjectsOfType<MoteController>();
 
         [Fact]
@@ -38,7 +22,8 @@ namespace WispMod.Tests
             Host.Step();
             float regen = near.regen, moveSpeed = near.moveSpeed, attackSpeed = near.attackSpeed;
 
-            Hold(wisp);
+            Game.Press(ref wisp.inputBank.skill2, 60);
+            Host.Step(2);
             MoteController mote = Assert.Single(Motes());
             Assert.True(mote.ishealthmote);
             Assert.Equal(wisp.transform.position, mote.transform.position);
@@ -57,9 +42,11 @@ namespace WispMod.Tests
             Assert.Null(far.GetComponent<SpinnerContainer>());
 
             // A tap switches to haste; the next hold places a haste mote.
-            Tap(wisp);
+            Game.Press(ref wisp.inputBank.skill2, 3);
+            Host.Run(0.5f);
             Assert.Equal(Wisp.hastemoteSkillDef, wisp.skillLocator.secondary.skillDef);
-            Hold(wisp);
+            Game.Press(ref wisp.inputBank.skill2, 60);
+            Host.Step(2);
             MoteController haste = Assert.Single(Motes(), m => m != mote);
             Assert.False(haste.ishealthmote);
             Assert.Contains("hasteMote", haste.name);
@@ -72,7 +59,8 @@ namespace WispMod.Tests
             // Four more fill the stage's six; the seventh is not placed.
             for (int i = 0; i < 5; i++)
             {
-                Hold(wisp);
+                Game.Press(ref wisp.inputBank.skill2, 60);
+                Host.Step(2);
                 Host.Run(1f);
             }
             Assert.Equal(6, Motes().Length);
@@ -91,7 +79,8 @@ namespace WispMod.Tests
             Host.NextStage();
             Host.Step(2);
             Assert.Equal(Wisp.hastemoteSkillDef, wisp.skillLocator.secondary.skillDef);
-            Tap(wisp);
+            Game.Press(ref wisp.inputBank.skill2, 3);
+            Host.Run(0.5f);
             Assert.Equal(Wisp.healthmoteSkillDef, wisp.skillLocator.secondary.skillDef);
         }
     }

@@ -17,9 +17,7 @@ namespace WispMod.Tests
             CharacterBody wisp = Game.Wisp(position);
             Host.Step();
             if (scepter) wisp.master.inventory.GiveItem(scepter);
-            wisp.inputBank.skill4.down = true;
-            Host.Step();
-            wisp.inputBank.skill4.down = false;
+            Game.Press(ref wisp.inputBank.skill4);
             return wisp;
         }
 

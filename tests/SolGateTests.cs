@@ -11,13 +11,6 @@ namespace WispMod.Tests
 {
     public class SolGateTests
     {
-        private static void PressEquipment(CharacterBody body)
-        {
-            body.inputBank.activateEquipment.down = true;
-            Host.Step();
-            body.inputBank.activateEquipment.down = false;
-        }
-
         /// <summary>The monster's health drops seen frame by frame over the given frames.</summary>
         private static List<float> Drops(HealthComponent health, int frames)
         {
@@ -45,7 +38,7 @@ namespace WispMod.Tests
             CharacterModel model = BodyCatalog.FindBodyPrefab("WarframeWispBody").GetComponent<ModelLocator>().modelTransform.GetComponent<CharacterModel>();
             Assert.Equal("Chest", model.itemDisplayRuleSet.FindDisplayRuleGroup(solGate).rules.Single().childName);
 
-            PressEquipment(wisp);
+            Game.Press(ref wisp.inputBank.activateEquipment);
             EntityStateMachine weapon = EntityStateMachine.FindByCustomName(wisp.gameObject, "Weapon");
             Assert.IsType<SolGateState>(weapon.state);
             Host.Run(0.95f);
@@ -66,7 +59,7 @@ namespace WispMod.Tests
             other.master.inventory.GiveEquipmentString("EQUIPMENT_SOL_GATE");
             Host.Step(30);
             float health = monster.health;
-            PressEquipment(other);
+            Game.Press(ref other.inputBank.activateEquipment);
             Assert.NotNull(other.GetComponent<SolGate.SolGateHandler>());
             Host.Run(0.95f);
             Assert.Equal(health, monster.health);
@@ -86,7 +79,7 @@ namespace WispMod.Tests
             Object.Destroy(other.teamComponent);
             Host.Step();
 
-            PressEquipment(other);
+            Game.Press(ref other.inputBank.activateEquipment);
             Host.Run(3f);
             Assert.Null(other.GetComponent<SolGate.SolGateHandler>());
             Assert.Equal(monster.fullHealth, monster.health);

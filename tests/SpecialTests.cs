@@ -11,13 +11,6 @@ namespace WispMod.Tests
 {
     public class SpecialTests
     {
-        private static void PressSpecial(CharacterBody body)
-        {
-            body.inputBank.skill4.down = true;
-            Host.Step();
-            body.inputBank.skill4.down = false;
-        }
-
         [Fact]
         public void Gloom_slows_nearby_monsters_and_lets_the_wisp_steal_life_from_them_for_ten_seconds()
         {
@@ -30,7 +23,7 @@ namespace WispMod.Tests
             Host.Step();
             float moveSpeed = near.moveSpeed, attackSpeed = near.attackSpeed;
 
-            PressSpecial(wisp);
+            Game.Press(ref wisp.inputBank.skill4);
             Host.Run(1.3f);
             Assert.True(near.HasBuff(Buffs.gloomDebuff));
             Assert.Equal(moveSpeed * 0.5f, near.moveSpeed, 0.001f);
@@ -67,7 +60,7 @@ namespace WispMod.Tests
             Host.Step();
             Assert.Equal(12f, ally.damage);
 
-            PressSpecial(wisp);
+            Game.Press(ref wisp.inputBank.skill4);
             Host.Run(0.4f);
             Assert.True(wisp.GetComponent<WispController>().roarShockwaveParticle.isPlaying);
             Assert.Equal(24f, ally.damage);

@@ -12,15 +12,6 @@ namespace WispMod.Tests
 {
     public class UtilityTests
     {
-        private static void Press(CharacterBody body, int slot)
-        {
-            InputBankTest input = body.inputBank;
-            if (slot == 2) input.skill3.down = true; else input.skill4.down = true;
-            Host.Step();
-            input.skill3.down = input.skill4.down = false;
-            Host.Step();
-        }
-
         [Fact]
         public void WillOWisp_casts_a_clone_forward_and_the_second_press_travels_to_it()
         {
@@ -29,7 +20,8 @@ namespace WispMod.Tests
             CharacterBody wisp = Game.Wisp();
             Host.Step();
 
-            Press(wisp, 2);
+            Game.Press(ref wisp.inputBank.skill3);
+            Host.Step();
             CharacterMaster clone = Assert.Single(WispPlugin.summonCharacterMaster.Values);
             CharacterBody cloneBody = clone.GetBody();
             Assert.Equal(TeamIndex.Player, cloneBody.teamComponent.teamIndex);
@@ -42,7 +34,8 @@ namespace WispMod.Tests
             Assert.Equal(25f, moved.z, 0.01f);
             Assert.Equal(0f, moved.x, 0.01f);
 
-            Press(wisp, 2);
+            Game.Press(ref wisp.inputBank.skill3);
+            Host.Step();
             Assert.True(Vector3.Distance(cloneBody.transform.position, wisp.transform.position) < 1f, $"{wisp.transform.position} vs {cloneBody.transform.position}");
             Host.Step();
             Assert.False(clone);
@@ -60,7 +53,8 @@ namespace WispMod.Tests
             wisp.inputBank.aimDirection = new Vector3(1f, 0f, 1f);
             Host.Step();
 
-            Press(wisp, 2);
+            Game.Press(ref wisp.inputBank.skill3);
+            Host.Step();
             CharacterMaster clone = WispPlugin.summonCharacterMaster.Values.Single();
             Object.Destroy(clone.GetBodyObject());
             Host.Run(7f);
@@ -91,7 +85,8 @@ namespace WispMod.Tests
             On.RoR2.HealthComponent.TakeDamage += record;
             try
             {
-                Press(wisp, 2);
+                Game.Press(ref wisp.inputBank.skill3);
+                Host.Step();
             }
             finally
             {

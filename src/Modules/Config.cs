@@ -93,9 +93,9 @@ namespace WispMod.Modules
             nullifierEliteInitialShieldAmount = BindFloat(nullifierSection, nameof(nullifierEliteInitialShieldAmount), 1f,
                 "Shield a nullifier elite spawns with, as a fraction of its max shield (1 = full).", 0f, 1f);
             nullifierVisionDistancePenalty = BindFloat(nullifierSection, nameof(nullifierVisionDistancePenalty), 20f,
-                "Vision distance of a monster inside a player's nullifier bubble.", 0f, 100f);
+                "Vision distance of a player inside a nullifier elite's bubble.", 0f, 100f);
             nullifierMoveSpeedDebuffOnEnemy = BindFloat(nullifierSection, nameof(nullifierMoveSpeedDebuffOnEnemy), 0.5f,
-                "Move speed multiplier of a player inside a nullifier elite's bubble (0.5 = half speed).", 0f, 1f);
+                "Move speed multiplier of an enemy inside a player's nullifier bubble (0.5 = half speed).", 0f, 1f);
             nullifierEliteMaxBubbleSize = BindFloat(nullifierSection, nameof(nullifierEliteMaxBubbleSize), 30f,
                 "Diameter of the nullifier bubble at full shield; it shrinks with the shield.", 0f, 100f);
             nullifierShieldRegenPerSecondPercentage = BindFloat(nullifierSection, nameof(nullifierShieldRegenPerSecondPercentage), 0.1f,
@@ -113,8 +113,6 @@ namespace WispMod.Modules
         /// </summary>
         public static void SetupRiskOfOptions()
         {
-            ModSettingsManager.SetModDescription("Settings for the Wisp survivor, her Sol Gate and the Nullifier elite.");
-
             foreach (ConfigEntry<bool> entry in boolEntries)
             {
                 ModSettingsManager.AddOption(new CheckBoxOption(entry));
@@ -124,9 +122,7 @@ namespace WispMod.Modules
             {
                 // Every float is bound with its range (BindFloat), and the slider spans it.
                 AcceptableValueRange<float> range = (AcceptableValueRange<float>)entry.Description.AcceptableValues;
-                // Whole-number ranges show no decimals; fractions show two.
-                string format = entry == nullifierBlockChance ? "{0:0}%" : (range.MaxValue <= 1f ? "{0:0.00}" : "{0:0.#}");
-                ModSettingsManager.AddOption(new SliderOption(entry, new SliderConfig { min = range.MinValue, max = range.MaxValue, formatString = format }));
+                ModSettingsManager.AddOption(new SliderOption(entry, new SliderConfig { min = range.MinValue, max = range.MaxValue }));
             }
         }
 

@@ -11,13 +11,11 @@ namespace BepInEx
         {
             this.GUID = GUID;
             this.Name = Name;
-            this.Version = System.Version.TryParse(Version ?? "", out System.Version parsed) ? parsed : null;
             VersionString = Version;
         }
 
         public string GUID { get; }
         public string Name { get; }
-        public Version Version { get; }
         public string VersionString { get; }
         public override string ToString() => $"{Name} {VersionString} ({GUID})";
     }

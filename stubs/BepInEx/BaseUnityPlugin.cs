@@ -5,12 +5,11 @@ using System.IO;
 using System.Linq;
 using BepInEx.Bootstrap;
 using BepInEx.Configuration;
-using BepInEx.Logging;
 using UnityEngine;
 
 namespace BepInEx
 {
-    /// <summary>Info, Logger and Config are set up in the constructor, so they are usable inside Awake.</summary>
+    /// <summary>Config is set up in the constructor, so it is usable inside Awake.</summary>
     public abstract class BaseUnityPlugin : MonoBehaviour
     {
         protected BaseUnityPlugin()
@@ -23,14 +22,9 @@ namespace BepInEx
                 info = new PluginInfo { Metadata = metadata, Dependencies = PluginInfo.DependenciesOf(type) };
             }
             info.Instance = this;
-            Info = info;
-            Logger = new ManualLogSource(metadata.Name);
             Config = new ConfigFile(Path.Combine(Chainloader.HostFolder, "config", metadata.GUID + ".cfg"), metadata);
         }
 
-        public PluginInfo Info { get; }
-        /// <summary>Protected in BepInEx; public here so the host and tests can read it.</summary>
-        public ManualLogSource Logger { get; }
         /// <summary>The plug-in's own config file, &lt;host folder&gt;/config/&lt;GUID&gt;.cfg.</summary>
         public ConfigFile Config { get; }
     }

@@ -12,12 +12,7 @@ namespace RiskOfOptions
         /// <summary>Stand-in extra: every option added, in order.</summary>
         public static List<BaseOption> options = new List<BaseOption>();
 
-        /// <summary>Stand-in extra: the description last set.</summary>
-        public static string modDescription;
-
         public static void AddOption(BaseOption option) => options.Add(option);
-
-        public static void SetModDescription(string description) => modDescription = description;
     }
 }
 
@@ -27,7 +22,6 @@ namespace RiskOfOptions.OptionConfigs
     {
         public float min = 0f;
         public float max = 100f;
-        public string formatString = "{0:0}";
     }
 }
 

@@ -167,7 +167,6 @@ namespace RoR2
     {
         public float health;
         public float shield;
-        public bool godMode;
         public CharacterBody body => GetComponent<CharacterBody>();
         public bool alive => health > 0f;
         public float fullHealth => body ? body.maxHealth : 0f;
@@ -182,7 +181,7 @@ namespace RoR2
 
         private void TakeDamageInternal(DamageInfo damageInfo)
         {
-            if (!alive || godMode || damageInfo.rejected) return;
+            if (!alive || damageInfo.rejected) return;
             float damage = damageInfo.crit ? damageInfo.damage * 2f : damageInfo.damage;
             float before = combinedHealth;
             float fromShield = Mathf.Min(shield, damage);
@@ -251,7 +250,7 @@ namespace RoR2
             public bool justPressed => down && !wasDown;
         }
 
-        public ButtonState skill1, skill2, skill3, skill4, activateEquipment, jump, sprint;
+        public ButtonState skill1, skill2, skill3, skill4, activateEquipment;
         public Vector3 aimDirection = Vector3.forward;
         public Vector3 aimOrigin => transform.position;
         public Ray GetAimRay() => new Ray(aimOrigin, aimDirection);
@@ -259,7 +258,7 @@ namespace RoR2
         public void LateUpdate()
         {
             skill1.wasDown = skill1.down; skill2.wasDown = skill2.down; skill3.wasDown = skill3.down; skill4.wasDown = skill4.down;
-            activateEquipment.wasDown = activateEquipment.down; jump.wasDown = jump.down; sprint.wasDown = sprint.down;
+            activateEquipment.wasDown = activateEquipment.down;
         }
     }
 
@@ -288,11 +287,10 @@ namespace RoR2
         public struct NameTransformPair { public string name; public Transform transform; }
         public NameTransformPair[] transformPairs = new NameTransformPair[0];
 
-        /// <summary>Looks a name up in the pairs, then (the placeholder bundle names children only) among the descendants.</summary>
         public Transform FindChild(string childName)
         {
             foreach (NameTransformPair pair in transformPairs) if (pair.name == childName) return pair.transform;
-            return GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == childName);
+            return null;
         }
     }
 

@@ -9,13 +9,12 @@ namespace RoR2
 {
     public class BullseyeSearch
     {
-        public enum SortMode { None, Distance, Angle }
+        public enum SortMode { None, Distance }
         public TeamMask teamMaskFilter = TeamMask.all;
         public bool filterByLoS = true;
         public Vector3 searchOrigin;
         public Vector3 searchDirection;
         public SortMode sortMode = SortMode.Distance;
-        public float minDistanceFilter;
         public float maxDistanceFilter = float.PositiveInfinity;
         public float maxAngleFilter = 180f;
         private List<HurtBox> candidates = new List<HurtBox>();
@@ -33,13 +32,13 @@ namespace RoR2
                     if (!hurtBox || !body.healthComponent || !body.healthComponent.alive) continue;
                     Vector3 to = hurtBox.transform.position - searchOrigin;
                     float distance = to.magnitude;
-                    if (distance < minDistanceFilter || distance > maxDistanceFilter) continue;
+                    if (distance > maxDistanceFilter) continue;
                     if (maxAngleFilter < 180f && distance > 0f && Vector3.Angle(searchDirection, to) > maxAngleFilter) continue;
                     candidates.Add(hurtBox);
                 }
             }
             if (sortMode != SortMode.None)
-                candidates = candidates.OrderBy(h => sortMode == SortMode.Angle ? Vector3.Angle(searchDirection, h.transform.position - searchOrigin) : (h.transform.position - searchOrigin).sqrMagnitude).ToList();
+                candidates = candidates.OrderBy(h => (h.transform.position - searchOrigin).sqrMagnitude).ToList();
         }
 
         public void FilterOutGameObject(GameObject gameObject) => candidates.RemoveAll(h => h.healthComponent && h.healthComponent.gameObject == gameObject);
@@ -89,7 +88,7 @@ namespace RoR2
 
     public class BulletAttack
     {
-        public enum FalloffModel { None, DefaultBullet, Buckshot }
+        public enum FalloffModel { None, DefaultBullet }
 
         public struct BulletHit
         {
@@ -137,8 +136,7 @@ namespace RoR2
         };
 
         private float Falloff(float distance) =>
-            falloffModel == FalloffModel.DefaultBullet ? 0.5f + 0.5f * Mathf.Clamp01(Mathf.InverseLerp(60f, 25f, distance)) :
-            falloffModel == FalloffModel.Buckshot ? 0.25f + 0.75f * Mathf.Clamp01(Mathf.InverseLerp(25f, 7f, distance)) : 1f;
+            falloffModel == FalloffModel.DefaultBullet ? 0.5f + 0.5f * Mathf.Clamp01(Mathf.InverseLerp(60f, 25f, distance)) : 1f;
 
         public void Fire()
         {

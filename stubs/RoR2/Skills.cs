@@ -22,7 +22,6 @@ namespace RoR2.Skills
         public int requiredStock = 1;
         public int stockToConsume = 1;
         public bool fullRestockOnAssign = true;
-        public bool resetCooldownTimerOnUse;
         public bool mustKeyPress;
 
         public virtual bool IsReady(GenericSkill skillSlot) => skillSlot.stock >= requiredStock;
@@ -35,7 +34,6 @@ namespace RoR2.Skills
             EntityState state = EntityStateCatalog.InstantiateState(activationState);
             skillSlot.stateMachine.SetInterruptState(state, interruptPriority);
             skillSlot.stock -= stockToConsume;
-            if (resetCooldownTimerOnUse) skillSlot.rechargeStopwatch = 0f;
         }
     }
 

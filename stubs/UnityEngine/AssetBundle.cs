@@ -12,7 +12,6 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, Object>> assets = new List<KeyValuePair<string, Object>>();
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
 
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? Parse(File.ReadAllText(path), Path.GetFileName(path)) : null;
         public static AssetBundle LoadFromStream(Stream stream) { using (var r = new StreamReader(stream)) return Parse(r.ReadToEnd(), "bundle"); }
 
         static AssetBundle Parse(string text, string bundleName)
@@ -66,6 +65,10 @@ namespace UnityEngine
                     if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogWarning("AssetBundle: unknown component type '" + cn + "'"); continue; }
                     p.Key.AddComponent(t);
                 }
+            // A ChildLocator names each child listed under its object in the bundle.
+            foreach (var locator in pending.Select(p => p.Key.GetComponent<RoR2.ChildLocator>()).Where(l => l))
+                locator.transformPairs = locator.GetComponentsInChildren<Transform>(true).Where(t => t != locator.transform)
+                    .Select(t => new RoR2.ChildLocator.NameTransformPair { name = t.name, transform = t }).ToArray();
             return bundle;
         }
 

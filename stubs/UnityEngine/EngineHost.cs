@@ -16,8 +16,6 @@ namespace UnityEngine
         static readonly Dictionary<SphereCollider, HashSet<Collider>> triggerInside = new Dictionary<SphereCollider, HashSet<Collider>>();
         static GameObject prefabHolder;
 
-        public static int frameCount => Time.frameCount;
-
         public static Transform PrefabHolder
         {
             get
@@ -25,12 +23,6 @@ namespace UnityEngine
                 if (!prefabHolder) { prefabHolder = new GameObject("PrefabHolder"); prefabHolder.SetActive(false); }
                 return prefabHolder.transform;
             }
-        }
-
-        public static void Run(float seconds)
-        {
-            int n = (int)Math.Round(seconds / Time.fixedDeltaTime);
-            for (int i = 0; i < n; i++) Step();
         }
 
         public static void Step()

@@ -23,16 +23,11 @@ namespace UnityEngine.Networking
     public sealed class NetworkIdentity : MonoBehaviour
     {
         public NetworkInstanceId netId { get; internal set; }
-        public bool isServer => NetworkServer.active;
-        public bool isClient => true;
-        public bool hasAuthority => true;
     }
 
     public class NetworkBehaviour : MonoBehaviour
     {
         public NetworkInstanceId netId { get { var id = GetComponentInParent<NetworkIdentity>(); return id ? id.netId : default; } }
-        public bool isServer => NetworkServer.active;
-        public bool hasAuthority => true;
     }
 
     public static class NetworkServer
@@ -63,10 +58,8 @@ namespace UnityEngine.Networking
         public void Write(NetworkInstanceId value) => w.Write(value.Value);
         public void Write(bool value) => w.Write(value);
         public void Write(int value) => w.Write(value);
-        public void Write(uint value) => w.Write(value);
         public void Write(float value) => w.Write(value);
         public void Write(double value) => w.Write(value);
-        public void Write(string value) => w.Write(value ?? "");
         public void Write(Vector3 v) { w.Write(v.x); w.Write(v.y); w.Write(v.z); }
     }
 
@@ -78,10 +71,8 @@ namespace UnityEngine.Networking
         public NetworkInstanceId ReadNetworkId() => new NetworkInstanceId(r.ReadUInt32());
         public bool ReadBoolean() => r.ReadBoolean();
         public int ReadInt32() => r.ReadInt32();
-        public uint ReadUInt32() => r.ReadUInt32();
         public float ReadSingle() => r.ReadSingle();
         public double ReadDouble() => r.ReadDouble();
-        public string ReadString() => r.ReadString();
         public Vector3 ReadVector3() => new Vector3(r.ReadSingle(), r.ReadSingle(), r.ReadSingle());
     }
 }

@@ -4,21 +4,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public sealed class Shader : Object { }
     public class Material : Object { }
-    public class Texture : Object { }
-    public sealed class Texture2D : Texture { }
     public sealed class Sprite : Object { }
-    public sealed class Mesh : Object { }
 
     public class Renderer : Component
     {
         [field: SerializeField] public Material sharedMaterial { get; set; }
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
     }
-
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class Camera : Behaviour
     {
@@ -38,7 +31,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         readonly Dictionary<string, int> layers = new Dictionary<string, int>();
-        readonly Dictionary<int, string> states = new Dictionary<int, string>();
 
         T Get<T>(string name) => parameters.TryGetValue(name, out var v) && v is T t ? t : default;
         public void SetBool(string name, bool value) => parameters[name] = value;
@@ -54,9 +46,6 @@ namespace UnityEngine
             return i;
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => states[System.Math.Max(0, layer)] = stateName;
-
-        // stand-in extra: the last state played on a layer (null when none)
-        public string GetCurrentStateName(int layer) => states.TryGetValue(System.Math.Max(0, layer), out var s) ? s : null;
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
     }
 }

@@ -10,8 +10,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get => _fixedDeltaTime; set => _fixedDeltaTime = value; }
         public static float deltaTime => _fixedDeltaTime;
         public static float time => (float)timeDouble;
-        public static int frameCount { get; private set; }
-        internal static void Advance() { timeDouble += _fixedDeltaTime; frameCount++; }
+        internal static void Advance() { timeDouble += _fixedDeltaTime; }
     }
 
     public static class Random

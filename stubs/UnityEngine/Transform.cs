@@ -1,12 +1,11 @@
 // Part of the plain stand-in for the Unity engine: Transform (hierarchy and world/local values).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentRaw;
         internal readonly List<Transform> children = new List<Transform>();
@@ -17,7 +16,6 @@ namespace UnityEngine
 
         internal void CopyLocal(Transform o) { _localPosition = o._localPosition; _localRotation = o._localRotation; _localScale = o._localScale; }
 
-        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
         public Quaternion localRotation { get => _localRotation; set => _localRotation = value.normalized; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
 
@@ -65,22 +63,7 @@ namespace UnityEngine
             }
         }
         public Transform root { get { var t = this; while (!(t.parentRaw is null)) t = t.parentRaw; return t; } }
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform Find(string n)
-        {
-            var t = this;
-            foreach (var part in n.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (var c in t.children) if (c.gameObjectRaw.name == part) { next = c; break; }
-                if (next is null) return null;
-                t = next;
-            }
-            return t;
-        }
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
