@@ -96,6 +96,9 @@ namespace WispMod.Tests
                 meet();
                 granted.Add(reward);
                 Assert.Equal(granted, Rules().Select(r => r.reward).Where(Unlocked));
+                // Its name and texts read in the game's language, not as raw keys.
+                UnlockableDef def = UnlockableCatalog.GetUnlockableDef(P + reward + "_REWARD_ID");
+                foreach (string text in new[] { Language.GetString(def.nameToken), def.getHowToUnlockString(), def.getUnlockedString() }) Assert.DoesNotMatch("POPCORN_|_FORMAT", text);
                 // What it guards (a skill variant in the loadout, a skin) is open, the rest stays locked.
                 Assert.Equal(granted.Select(r => P + r + "_REWARD_ID").OrderBy(n => n), guarded.Where(profile.HasUnlockable).Select(u => u.cachedName).Distinct().OrderBy(n => n));
             }

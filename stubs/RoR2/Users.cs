@@ -7,7 +7,7 @@ namespace RoR2
 {
     public static class Language
     {
-        internal static readonly Dictionary<string, string> strings = new Dictionary<string, string>();
+        internal static readonly Dictionary<string, string> strings = new Dictionary<string, string> { ["UNLOCK_VIA_ACHIEVEMENT_FORMAT"] = "Complete the challenge \"{0}\":\n{1}", ["UNLOCKED_FORMAT"] = "Challenge \"{0}\" complete:\n{1}" };
         public static string GetString(string token) => token != null && strings.TryGetValue(token, out string s) ? s : token;
         public static string GetStringFormatted(string token, params object[] args) => string.Format(GetString(token), args);
     }

@@ -32,9 +32,9 @@ namespace WispMod.Modules.Achievements
         public override string UnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_REWARD_ID";
         public override string AchievementNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_NAME";
         public override string PrerequisiteUnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_REWARD_ID";
-        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_NAME";
+        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_UNLOCKABLE_NAME";
 
-        public override string AchievementDescToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_DESC";
+        public override string AchievementDescToken { get; } = "ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_DESCRIPTION";
         public override Sprite Sprite { get; } = Assets.mainAssetBundle.LoadAsset<Sprite>("novaSkinIcon");
         /// <summary>
         /// Built lazily so the text is looked up in the language active when the unlock screen asks
@@ -43,14 +43,14 @@ namespace WispMod.Modules.Achievements
         public override Func<string> GetHowToUnlock { get; } = (() => Language.GetStringFormatted("UNLOCK_VIA_ACHIEVEMENT_FORMAT",
             new object[]
             {
-                Language.GetString("POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_NAME"),
-                                    Language.GetString("POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_DESC")
+                Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_NAME"),
+                                    Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_DESCRIPTION")
             }));
         public override Func<string> GetUnlocked { get; } = (() => Language.GetStringFormatted("UNLOCKED_FORMAT",
                     new object[]
                     {
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_NAME"),
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_DESC")
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_NAME"),
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NOVAUNLOCKABLE_ACHIEVEMENT_DESCRIPTION")
                     }));
         public void ResetCount(Run run)
         {
@@ -128,21 +128,21 @@ namespace WispMod.Modules.Achievements
         public override string UnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_NUKOR_REWARD_ID";
         public override string AchievementNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_NAME";
         public override string PrerequisiteUnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_NUKOR_UNLOCKABLE_REWARD_ID";
-        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NUKOR_UNLOCKABLE_NAME";
+        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_NAME";
 
-        public override string AchievementDescToken { get; } = "POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_DESC";
+        public override string AchievementDescToken { get; } = "ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_DESCRIPTION";
         public override Sprite Sprite { get; } = Assets.mainAssetBundle.LoadAsset<Sprite>("nukorSkinIcon");
         public override Func<string> GetHowToUnlock { get; } = (() => Language.GetStringFormatted("UNLOCK_VIA_ACHIEVEMENT_FORMAT",
             new object[]
             {
                 Language.GetString("POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_NAME"),
-                                    Language.GetString("POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_DESC")
+                                    Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_DESCRIPTION")
             }));
         public override Func<string> GetUnlocked { get; } = (() => Language.GetStringFormatted("UNLOCKED_FORMAT",
                     new object[]
                     {
                         Language.GetString("POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_NAME"),
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_DESC")
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_NUKOR_ACHIEVEMENT_DESCRIPTION")
                     }));
 
         /// <summary>
@@ -205,21 +205,21 @@ namespace WispMod.Modules.Achievements
         public override string UnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_PULL_REWARD_ID";
         public override string AchievementNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_NAME";
         public override string PrerequisiteUnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_PULL_UNLOCKABLE_REWARD_ID";
-        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_PULL_UNLOCKABLE_NAME";
+        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_NAME";
 
-        public override string AchievementDescToken { get; } = "POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_DESC";
+        public override string AchievementDescToken { get; } = "ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_DESCRIPTION";
         public override Sprite Sprite { get; } = Assets.mainAssetBundle.LoadAsset<Sprite>("pullIcon");
         public override Func<string> GetHowToUnlock { get; } = (() => Language.GetStringFormatted("UNLOCK_VIA_ACHIEVEMENT_FORMAT",
             new object[]
             {
                 Language.GetString("POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_NAME"),
-                                    Language.GetString("POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_DESC")
+                                    Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_DESCRIPTION")
             }));
         public override Func<string> GetUnlocked { get; } = (() => Language.GetStringFormatted("UNLOCKED_FORMAT",
                     new object[]
                     {
                         Language.GetString("POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_NAME"),
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_DESC")
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_PULL_ACHIEVEMENT_DESCRIPTION")
                     }));
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace WispMod.Modules.Achievements
         public override string PrerequisiteUnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_ROAR_REWARD_ID";
         public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_NAME";
 
-        public override string AchievementDescToken { get; } = "POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_DESC";
+        public override string AchievementDescToken { get; } = "ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_DESCRIPTION";
         public override Sprite Sprite { get; } = Assets.mainAssetBundle.LoadAsset<Sprite>("roarIcon");
         /// <summary>
         /// Sum of raw incoming damage to this survivor in the current run. It is set to zero on run
@@ -352,13 +352,13 @@ namespace WispMod.Modules.Achievements
             new object[]
             {
                 Language.GetString("POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_NAME"),
-                                    Language.GetString("POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_DESC")
+                                    Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_DESCRIPTION")
             }));
         public override Func<string> GetUnlocked { get; } = (() => Language.GetStringFormatted("UNLOCKED_FORMAT",
                     new object[]
                     {
                         Language.GetString("POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_NAME"),
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_DESC")
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_ROAR_ACHIEVEMENT_DESCRIPTION")
                     }));
         /// <summary>
         /// Adds damageInfo.damage, the amount of the incoming hit as passed in, after the original
@@ -441,9 +441,9 @@ namespace WispMod.Modules.Achievements
         public override string UnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_REWARD_ID";
         public override string AchievementNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_NAME";
         public override string PrerequisiteUnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_REWARD_ID";
-        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_NAME";
+        public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_UNLOCKABLE_NAME";
 
-        public override string AchievementDescToken { get; } = "POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_DESC";
+        public override string AchievementDescToken { get; } = "ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_DESCRIPTION";
         public override Sprite Sprite { get; } = Assets.mainAssetBundle.LoadAsset<Sprite>("voidSkinIcon");
 
         private int voidlingKillCount = 0;
@@ -451,14 +451,14 @@ namespace WispMod.Modules.Achievements
         public override Func<string> GetHowToUnlock { get; } = (() => Language.GetStringFormatted("UNLOCK_VIA_ACHIEVEMENT_FORMAT",
             new object[]
             {
-                Language.GetString("POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_NAME"),
-                                    Language.GetString("POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_DESC")
+                Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_NAME"),
+                                    Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_DESCRIPTION")
             }));
         public override Func<string> GetUnlocked { get; } = (() => Language.GetStringFormatted("UNLOCKED_FORMAT",
                     new object[]
                     {
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_NAME"),
-                        Language.GetString("POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_DESC")
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_NAME"),
+                        Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_VOIDUNLOCKABLE_ACHIEVEMENT_DESCRIPTION")
                     }));
 
         /// <summary>

@@ -15,22 +15,22 @@ namespace WispMod.Modules.Achievements
         public override string AchievementNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_NAME";
         public override string PrerequisiteUnlockableIdentifier { get; } = "POPCORN_WARFRAMEWISP_BODY_UNLOCKABLE_REWARD_ID";
         public override string UnlockableNameToken { get; } = "POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_UNLOCKABLE_NAME";
-        public override string AchievementDescToken { get; } = "POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_DESC";
+        public override string AchievementDescToken { get; } = "ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_DESCRIPTION";
 
         public override Sprite Sprite { get; } = Assets.mainAssetBundle.LoadAsset<Sprite>("exaltedSkinIcon");
 
         //this string will appear in the pause menu regardless of if you completed the achievement yet or not
         public override System.Func<string> GetHowToUnlock { get; } = () => Language.GetStringFormatted("UNLOCK_VIA_ACHIEVEMENT_FORMAT", new object[]
         {
-            Language.GetString("POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_NAME"),
-            Language.GetString("POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_DESC")
+            Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_NAME"),
+            Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_DESCRIPTION")
         });
 
         //this string will appear when you actually unlock
         public override System.Func<string> GetUnlocked { get; } = () => Language.GetStringFormatted("UNLOCKED_FORMAT", new object[]
         {
-            Language.GetString("POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_NAME"),
-            Language.GetString("POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_DESC")
+            Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_NAME"),
+            Language.GetString("ACHIEVEMENT_POPCORN_WARFRAMEWISP_BODY_MASTERYUNLOCKABLE_ACHIEVEMENT_DESCRIPTION")
         });
 
         //the unlockable requires the character to be played
