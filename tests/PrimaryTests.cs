@@ -102,9 +102,10 @@ namespace WispMod.Tests
             Assert.False(controller.isShootingNukor);
             Assert.False(Beam().isPlaying);
 
-            // Each hop forgets where it has been, so the third goes back to the nearest one.
-            Host.Run(0.6f);
+            // Each hop forgets where it has been, so the third goes back to the nearest one; the bullet's hit makes at most five hops.
+            Host.Run(2f);
             Assert.Equal(new[] { (first, 6f), (second, 3f), (third, 3f), (second, 3f) }, hits.Take(4));
+            Assert.Equal(6, hits.Count);
 
             // Left, alone: nothing within 30 units of the hit, so no orb goes out.
             Host.Run(2f);

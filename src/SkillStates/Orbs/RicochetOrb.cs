@@ -8,7 +8,7 @@ namespace WispMod.SkillStates.Orbs
 {
     /// <summary>
     /// Nukor's hop: deals damageValue to its target on arrival, then goes on to the nearest enemy
-    /// within range that it has not bounced off yet, while bounces remain.
+    /// within range that it has not bounced off yet, while bounces remain (bouncesRemaining counts this hop).
     /// </summary>
     public class RicochetOrb : Orb
     {
@@ -67,7 +67,7 @@ namespace WispMod.SkillStates.Orbs
                 }
             }
 
-            if (bouncesRemaining > 0)
+            if (bouncesRemaining > 1)
             {
                 if (resetBouncedObjects)
                 {
