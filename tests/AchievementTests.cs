@@ -67,8 +67,8 @@ namespace WispMod.Tests
             ("ROAR", () => { Suffer(99999f); End(true); Suffer(1f); End(false); }, () => { Suffer(100000f); Assert.False(Unlocked("ROAR")); End(false); }),
             // A Voidling death with no attacker then a win; a kill then a loss; then a win without a kill.
             ("VOIDUNLOCKABLE", () => { Kill("VoidRaidCrabBody", null); End(true); Kill("VoidRaidCrabBody", wisp); End(false); End(true); }, () => { Kill("VoidRaidCrabBody", wisp); End(true); }),
-            // Wave 49 then a loss; wave 50 then a win; wave 50 without an ending.
-            ("GHOSTSKIN", () => { End(true, true); Waves(49); End(false, true); Waves(50); End(true, true); Waves(50); }, () => End(false)),
+            // Wave 49 then a loss; wave 50 then a win; wave 50 without an ending. Then the player dies and the game is lost.
+            ("GHOSTSKIN", () => { End(true, true); Waves(49); End(false, true); Waves(50); End(true, true); Waves(50); }, () => { player.healthComponent.Suicide(); Host.Step(); End(false); }),
             // 30 on a monster's master, 29 on the player's.
             ("GLOOM", () => { Game.Monster(20f).master.inventory.GiveItem(RoR2Content.Items.SlowOnHit, 30); player.master.inventory.GiveItem(RoR2Content.Items.SlowOnHit, 29); },
                 () => player.master.inventory.GiveItem(RoR2Content.Items.SlowOnHit)),
@@ -81,9 +81,12 @@ namespace WispMod.Tests
         {
             if (Game.Isolate(this)) return;
             Game.Start();
+            UserProfile profile = Host.localUser.userProfile;
+            // Nukor is chosen while locked, so the Wisp gets the family's default.
+            profile.loadout.bodyLoadoutManager.SetSkillVariant(BodyCatalog.FindBodyIndex("WarframeWispBody"), 0, 1);
             player = wisp = Game.Wisp();
             Host.Step();
-            UserProfile profile = Host.localUser.userProfile;
+            Assert.Same(Modules.Survivors.Wisp.fulminAutoSkillDef, player.skillLocator.primary.skillDef);
             List<UnlockableDef> guarded = new[] { player.skillLocator.primary, player.skillLocator.secondary, player.skillLocator.utility, player.skillLocator.special }
                 .SelectMany(s => s.skillFamily.variants.Select(v => v.unlockableDef))
                 .Concat(player.modelLocator.modelTransform.GetComponent<ModelSkinController>().skins.Select(s => s.unlockableDef)).Where(u => u).ToList();
@@ -102,6 +105,7 @@ namespace WispMod.Tests
                 // What it guards (a skill variant in the loadout, a skin) is open, the rest stays locked.
                 Assert.Equal(granted.Select(r => P + r + "_REWARD_ID").OrderBy(n => n), guarded.Where(profile.HasUnlockable).Select(u => u.cachedName).Distinct().OrderBy(n => n));
             }
+            Assert.Same(Modules.Survivors.Wisp.nukorSkillDef, Game.Wisp().skillLocator.primary.skillDef);
         }
 
         [Fact]

@@ -66,9 +66,13 @@ namespace WispMod.Tests
             button.down = false;
         }
 
-        /// <summary>Chooses a skill variant for the Wisp in the local user's loadout.</summary>
-        public static void Choose(int slot, uint variant) =>
-            Host.localUser.userProfile.loadout.bodyLoadoutManager.SetSkillVariant(BodyCatalog.FindBodyIndex("WarframeWispBody"), slot, variant);
+        /// <summary>Chooses a skill variant for the Wisp in the local user's loadout, its unlockable granted first.</summary>
+        public static void Choose(int slot, uint variant)
+        {
+            UserProfile profile = Host.localUser.userProfile;
+            profile.AddUnlockToProfile(BodyCatalog.FindBodyPrefab("WarframeWispBody").GetComponents<GenericSkill>()[slot].skillFamily.variants[variant].unlockableDef);
+            profile.loadout.bodyLoadoutManager.SetSkillVariant(BodyCatalog.FindBodyIndex("WarframeWispBody"), slot, variant);
+        }
 
         public static BuffDef Buff(string name) => BuffCatalog.GetBuffDef(BuffCatalog.FindBuffIndex(name));
     }

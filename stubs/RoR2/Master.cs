@@ -30,11 +30,14 @@ namespace RoR2
             TeamComponent team = body.teamComponent;
             if (team) team.teamIndex = teamIndex;
             GenericSkill[] skills = bodyInstanceObject.GetComponents<GenericSkill>();
+            // A player's locked choice (the profile lacks its unlockable) is not used: the family's default stays.
+            UserProfile profile = GetComponent<PlayerCharacterMasterController>() ? LocalUserManager.GetFirstLocalUser()?.userProfile : null;
             for (int i = 0; i < skills.Length; i++)
             {
                 SkillFamily family = skills[i].skillFamily;
                 uint variant = loadout.bodyLoadoutManager.GetSkillVariant(body.bodyIndex, i);
-                if (family && variant < family.variants.Length) skills[i].SetBaseSkill(family.variants[variant].skillDef);
+                if (family && variant < family.variants.Length && (profile == null || profile.HasUnlockable(family.variants[variant].unlockableDef)))
+                    skills[i].SetBaseSkill(family.variants[variant].skillDef);
             }
             NetworkServer.Spawn(bodyInstanceObject);
             inventory.Changed();

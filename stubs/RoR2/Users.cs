@@ -46,7 +46,6 @@ namespace RoR2
     {
         public UserProfile userProfile = new UserProfile();
         public CharacterMaster cachedMaster;
-        public CharacterBody cachedBody => cachedMaster ? cachedMaster.GetBody() : null;
         internal readonly List<RoR2.Achievements.BaseAchievement> achievements = new List<RoR2.Achievements.BaseAchievement>();
     }
 
@@ -121,8 +120,9 @@ namespace RoR2.Achievements
 
         internal void UpdateBodyRequirement()
         {
-            CharacterBody body = localUser.cachedBody;
-            bool meets = requiredBodyIndex == BodyIndex.None || (body && body.bodyIndex == requiredBodyIndex);
+            // The survivor that the local player's master plays; a death does not change it.
+            CharacterMaster master = localUser.cachedMaster;
+            bool meets = requiredBodyIndex == BodyIndex.None || (master && master.bodyPrefab && master.bodyPrefab.name == BodyCatalog.GetBodyName(requiredBodyIndex));
             if (meets == meetsBodyRequirement) return;
             meetsBodyRequirement = meets;
             if (meets) OnBodyRequirementMet(); else OnBodyRequirementBroken();
