@@ -28,6 +28,7 @@ namespace WispMod.Tests
             Assert.True(wisp.HasBuff(RoR2Content.Buffs.Cloak));
             Assert.Same(WispSkills.willOWispReactivate, wisp.skillLocator.utility.skillDef);
             Assert.True(wisp.GetComponent<WispController>().CustomUIObject.activeSelf);
+            Assert.Same(RoR2.UI.HUD.readOnlyInstanceList.Single().mainContainer.transform, wisp.GetComponent<WispController>().CustomUIObject.transform.parent);
             Vector3 start = cloneBody.transform.position;
             Host.Run(1f);
             Vector3 moved = cloneBody.transform.position - start;
@@ -42,6 +43,15 @@ namespace WispMod.Tests
             Assert.Empty(WispPlugin.summonCharacterMaster);
             Assert.Same(WispSkills.willOWispSkillDef, wisp.skillLocator.utility.skillDef);
             Assert.False(wisp.GetComponent<WispController>().CustomUIObject.activeSelf);
+
+            // Right after the teleport a cast does nothing; its 10 s recharge done, it casts again.
+            Game.Press(ref wisp.inputBank.skill3);
+            Host.Step();
+            Assert.Empty(WispPlugin.summonCharacterMaster);
+            Host.Run(10f);
+            Game.Press(ref wisp.inputBank.skill3);
+            Host.Step();
+            Assert.Single(WispPlugin.summonCharacterMaster);
         }
 
         [Fact]

@@ -33,6 +33,12 @@ namespace StandIn
             ContentManager.LoadContent(gamePack);
             LocalUserManager.users.Clear();
             LocalUserManager.users.Add(new LocalUser());
+            var hud = new GameObject("HUD").AddComponent<RoR2.UI.HUD>();
+            hud.localUserViewer = localUser;
+            var canvas = new GameObject("MainCanvas");
+            canvas.transform.SetParent(hud.transform, false);
+            hud.mainContainer = new GameObject("MainContainer");
+            hud.mainContainer.transform.SetParent(canvas.transform, false);
             AchievementManager.InstallFor(localUser, pluginAssemblies);
         }
 

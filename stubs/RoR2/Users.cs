@@ -1,4 +1,4 @@
-// Part of the plain stand-in for the game (RoR2): language, loadouts, the local user, its profile and achievements.
+// Part of the plain stand-in for the game (RoR2): language, loadouts, the local user, its profile, HUD and achievements.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,6 +93,22 @@ namespace RoR2
             foreach (LocalUser user in LocalUserManager.users)
                 foreach (var achievement in user.achievements) achievement.UpdateBodyRequirement();
         }
+    }
+}
+
+namespace RoR2.UI
+{
+    /// <summary>A local user's HUD (not drawn): its main container stands under its main canvas, and it views the body of the user's master.</summary>
+    public class HUD : UnityEngine.MonoBehaviour
+    {
+        private static readonly List<HUD> instances = new List<HUD>();
+        public static readonly System.Collections.ObjectModel.ReadOnlyCollection<HUD> readOnlyInstanceList = instances.AsReadOnly();
+        public LocalUser localUserViewer;
+        public UnityEngine.GameObject mainContainer;
+        public UnityEngine.GameObject targetBodyObject => localUserViewer?.cachedMaster ? localUserViewer.cachedMaster.GetBodyObject() : null;
+
+        public void Awake() => instances.Add(this);
+        public void OnDestroy() => instances.Remove(this);
     }
 }
 

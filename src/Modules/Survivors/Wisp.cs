@@ -159,8 +159,13 @@ namespace WispMod.Modules.Survivors
 
             willOWispSkillDef = CreateSkillDef("UTILITY_SPAWN_WISP", typeof(WillOWispActivate), 10f, 1, InterruptPriority.Skill, "KEYWORD_SPECTRAL_IMAGE");
             willOWispSkillDef.mustKeyPress = true;
-            willOWispReactivate = CreateSkillDef("UTILITY_TELEPORT", typeof(WillOWispReactivate), 0f, 1, InterruptPriority.Skill, "KEYWORD_SPECTRAL_IMAGE");
+            // The slot's stock is shared: the reactivation holds none and takes none, so Will-O-Wisp
+            // comes back empty and recharges its 10 s from there.
+            willOWispSkillDef.fullRestockOnAssign = false;
+            willOWispReactivate = CreateSkillDef("UTILITY_TELEPORT", typeof(WillOWispReactivate), 0f, 0, InterruptPriority.Skill, "KEYWORD_SPECTRAL_IMAGE");
             willOWispReactivate.mustKeyPress = true;
+            willOWispReactivate.requiredStock = 0;
+            willOWispReactivate.stockToConsume = 0;
             pullSkillDef = CreateSkillDef("UTILITY_PULL", typeof(PullState), 8f, 1, InterruptPriority.Skill);
             pullSkillDef.mustKeyPress = true;
 

@@ -1,5 +1,7 @@
 using EntityStates;
 using RoR2;
+using RoR2.UI;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using WispMod.SkillStates;
@@ -87,6 +89,12 @@ namespace WispMod.Modules.Survivors
             weaponMachine = EntityStateMachine.FindByCustomName(gameObject, "Weapon");
             roarShockwaveParticle = childLocator.FindChild("RoarShockwave").GetComponent<ParticleSystem>();
             CustomUIObject = new GameObject("WillOWispTimeLeft");
+            // On the HUD of the local player viewing this body, under its main canvas.
+            HUD hud = HUD.readOnlyInstanceList.FirstOrDefault(h => h.targetBodyObject == gameObject);
+            if (hud)
+            {
+                CustomUIObject.transform.SetParent(hud.mainContainer.transform, false);
+            }
             willOWisptimeleft = CustomUIObject.AddComponent<Image>();
             CustomUIObject.SetActive(false);
         }
