@@ -30,7 +30,7 @@ namespace WispMod.Tests
             if (Game.Isolate(this)) return;
             Game.Start();
             CharacterBody wisp = Game.Wisp();
-            HealthComponent monster = Game.Monster(20f).healthComponent;
+            HealthComponent monster = Game.Monster(20f).healthComponent, behind = Game.Monster(40f).healthComponent;
             Host.Step();
 
             EquipmentDef solGate = EquipmentCatalog.GetEquipmentDef(EquipmentCatalog.FindEquipmentIndex("EQUIPMENT_SOL_GATE"));
@@ -43,9 +43,14 @@ namespace WispMod.Tests
             Assert.IsType<SolGateState>(weapon.state);
             Host.Run(0.95f);
             Assert.Equal(monster.fullHealth, monster.health);
+            // Sol Gate shows on the Wisp's chest.
+            Transform chest = wisp.modelLocator.modelTransform.GetComponent<ChildLocator>().FindChild("Chest");
+            Assert.Contains(chest.GetComponentsInChildren<Transform>(), t => t.name == Modules.Assets.solGatePrefab.name + "(Clone)");
             List<float> drops = Drops(monster, 60);
             Assert.InRange(drops.Count, 12, 20);
             Assert.All(drops, d => Assert.Equal(12f, d));
+            // No body stops the beam: the monster behind burns too.
+            Assert.True(behind.health < behind.fullHealth);
 
             wisp.inputBank.skill1.down = true;
             Host.Step(3);
@@ -56,6 +61,7 @@ namespace WispMod.Tests
             CharacterBody other = Game.Ally(0f);
             other.transform.position = new Vector3(3f, 0f, 0f);
             other.inputBank.aimDirection = (monster.transform.position - other.transform.position).normalized;
+            other.baseCrit = 0f; // no crit doubles a tick
             other.master.inventory.GiveEquipmentString("EQUIPMENT_SOL_GATE");
             Host.Step(30);
             float health = monster.health;

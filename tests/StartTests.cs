@@ -23,8 +23,10 @@ namespace WispMod.Tests
                 Assert.NotEqual(BuffIndex.None, BuffCatalog.FindBuffIndex(buff));
             Assert.Contains(EntityStateCatalog.allStateTypes, t => t == typeof(SkillStates.FulminAuto));
             Assert.Contains(EntityStateCatalog.allStateTypes, t => t == typeof(SkillStates.Wisp.FallStun));
+            Assert.Single(EntityStateCatalog.allStateTypes, t => t == typeof(EntityStates.Idle));
             Assert.Equal("Wisp", Language.GetString("POPCORN_WARFRAMEWISP_BODY_NAME"));
             Assert.Equal("Sol Gate", Language.GetString("EQUIPMENT_SOL_GATE_NAME"));
+            Assert.Equal("Blessing of Parvos", Language.GetString(EquipmentCatalog.GetEquipmentDef(EquipmentCatalog.FindEquipmentIndex("AFFIX_NULLIFIER")).nameToken));
         }
     }
 }

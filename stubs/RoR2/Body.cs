@@ -94,6 +94,7 @@ namespace RoR2
             crit = baseCrit + levelCrit * l;
             armor = baseArmor + levelArmor * l;
             maxJumpCount = baseJumpCount;
+            visionDistance = float.PositiveInfinity;
             hasOneShotProtection = isPlayerControlled;
             HealthComponent hc = healthComponent;
             if (hc && oldMax > 0f && maxHealth > oldMax) hc.health += maxHealth - oldMax;
@@ -317,7 +318,37 @@ namespace RoR2
         public int activeOverlayCount;
 
         public void Start() => On.RoR2.CharacterModel.Call_Start(this, s => { });
-        public void LateUpdate() => UpdateOverlays();
+        private EquipmentIndex shownEquipment = EquipmentIndex.None;
+        private readonly List<GameObject> equipmentDisplays = new List<GameObject>();
+
+        public void LateUpdate()
+        {
+            UpdateOverlays();
+            UpdateEquipmentDisplay();
+        }
+
+        /// <summary>Shows the display prefab of each rule for the equipment the body holds, at the rule's child.</summary>
+        private void UpdateEquipmentDisplay()
+        {
+            EquipmentIndex now = body && body.inventory ? body.inventory.currentEquipmentIndex : EquipmentIndex.None;
+            if (now == shownEquipment) return;
+            shownEquipment = now;
+            foreach (GameObject display in equipmentDisplays) Destroy(display);
+            equipmentDisplays.Clear();
+            EquipmentDef def = EquipmentCatalog.GetEquipmentDef(now);
+            ChildLocator locator = GetComponent<ChildLocator>();
+            if (!def || !itemDisplayRuleSet || !locator) return;
+            foreach (ItemDisplayRule rule in itemDisplayRuleSet.FindDisplayRuleGroup(def).rules ?? new ItemDisplayRule[0])
+            {
+                Transform child = locator.FindChild(rule.childName);
+                if (!child || !rule.followerPrefab) continue;
+                GameObject display = Instantiate(rule.followerPrefab, child);
+                display.transform.position = child.TransformPoint(rule.localPos);
+                display.transform.localRotation = Quaternion.Euler(rule.localAngles);
+                display.transform.localScale = rule.localScale;
+                equipmentDisplays.Add(display);
+            }
+        }
 
         private void UpdateOverlays() => On.RoR2.CharacterModel.Call_UpdateOverlays(this, s =>
         {
@@ -342,6 +373,9 @@ namespace RoR2
         public GameObject targetObject;
         public float distanceDampTime;
         public float distanceMaxSpeed;
+
+        /// <summary>Plain: the follower stays on its target instead of trailing it.</summary>
+        public void Start() => Instantiate(followerPrefab, targetObject.transform);
     }
 
     public enum ItemDisplayRuleType { ParentedPrefab }

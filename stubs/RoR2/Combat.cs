@@ -167,7 +167,8 @@ namespace RoR2
             {
                 BulletHit hit = sorted;
                 if (!filterCallback(this, ref hit)) continue;
-                if (hitCallback(this, ref hit)) { end = hit.point; break; }
+                // A body stops the bullet only when its layer is in the stopper mask.
+                if (hitCallback(this, ref hit) && (stopperMask & LayerIndex.entityPrecise.mask) != 0) { end = hit.point; break; }
             }
             if (tracerEffectPrefab) EffectManager.SpawnEffect(tracerEffectPrefab, new EffectData { origin = end, start = origin }, true);
         }

@@ -42,9 +42,12 @@ namespace RoR2
     {
         public int intVal;
         public LayerMask mask => 1 << intVal;
-        public LayerMask collisionMask => ~0;
+        /// <summary>Plain: a layer collides with itself only.</summary>
+        public LayerMask collisionMask => mask;
         public static readonly LayerIndex world = new LayerIndex { intVal = 11 };
         public static readonly LayerIndex noCollision = new LayerIndex { intVal = 4 };
+        /// <summary>The layer every HurtBox stands on.</summary>
+        public static readonly LayerIndex entityPrecise = new LayerIndex { intVal = 14 };
         public static class CommonMasks { public static readonly LayerMask bullet = ~0; }
     }
 

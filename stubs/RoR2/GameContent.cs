@@ -46,6 +46,7 @@ namespace RoR2
                 pack.itemDefs.Add(new[] { RoR2Content.Items.SlowOnHit });
                 pack.skillDefs.Add(new[] { genericSkill });
                 pack.skillFamilies.Add(new[] { genericFamily });
+                pack.entityStateTypes.Add(new[] { typeof(Idle), typeof(GenericCharacterMain) });
                 return pack;
             }
         }
@@ -90,8 +91,15 @@ namespace RoR2
             var model = new GameObject("mdl" + name.Replace("Body", ""));
             model.transform.SetParent(modelBase.transform, false);
             model.AddComponent<Animator>();
-            model.AddComponent<ChildLocator>();
-            model.AddComponent<CharacterModel>().body = characterBody;
+            CharacterModel characterModel = model.AddComponent<CharacterModel>();
+            characterModel.body = characterBody;
+            characterModel.itemDisplayRuleSet = ScriptableObject.CreateInstance<ItemDisplayRuleSet>();
+            model.AddComponent<ChildLocator>().transformPairs = new[] { "Head", "Chest" }.Select(n =>
+            {
+                var child = new GameObject(n);
+                child.transform.SetParent(model.transform, false);
+                return new ChildLocator.NameTransformPair { name = n, transform = child.transform };
+            }).ToArray();
             var hurtBox = new GameObject("MainHurtbox");
             hurtBox.transform.SetParent(model.transform, false);
             hurtBox.AddComponent<HurtBox>().healthComponent = health;

@@ -72,6 +72,13 @@ namespace StandIn
         {
             CharacterMaster master = SpawnMaster(bodyName, team, false);
             CharacterBody body = master.SpawnBody(position, Quaternion.identity);
+            // As the director does, an elite gets its EliteDef's health and damage boosts.
+            EliteDef elite = equipment && equipment.passiveBuffDef ? equipment.passiveBuffDef.eliteDef : null;
+            if (elite)
+            {
+                body.baseMaxHealth *= elite.healthBoostCoefficient;
+                body.baseDamage *= elite.damageBoostCoefficient;
+            }
             if (equipment) master.inventory.SetEquipmentIndex(equipment.equipmentIndex);
             return body;
         }

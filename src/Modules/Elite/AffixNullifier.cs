@@ -780,6 +780,7 @@ namespace WispMod.Modules.Elite
 
             On.RoR2.CharacterBody.OnBuffFirstStackGained += GiveNullifierControllerOnBuff;
             On.RoR2.CharacterBody.OnBuffFinalStackLost += RemoveNullifierControllerOnBuff;
+            On.RoR2.CharacterBody.RecalculateStats += NullifierController.CharacterBody_RecalculateStats;
         }
 
         public override void Init()
@@ -959,16 +960,14 @@ namespace WispMod.Modules.Elite
             public void Hook()
             {
                 On.RoR2.HealthComponent.TakeDamage += HealthComponent_TakeDamage;
-                On.RoR2.CharacterBody.RecalculateStats += CharacterBody_RecalculateStats;
             }
 
             public void Unhook()
             {
                 On.RoR2.HealthComponent.TakeDamage -= HealthComponent_TakeDamage;
-                On.RoR2.CharacterBody.RecalculateStats -= CharacterBody_RecalculateStats;
             }
 
-            public void CharacterBody_RecalculateStats(On.RoR2.CharacterBody.orig_RecalculateStats orig, CharacterBody self)
+            public static void CharacterBody_RecalculateStats(On.RoR2.CharacterBody.orig_RecalculateStats orig, CharacterBody self)
             {
                 orig.Invoke(self);
 

@@ -59,20 +59,20 @@ namespace WispMod.Modules.Elite
 
         protected void CreateLang()
         {
-            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_NAME", EliteEquipmentName);
-            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_PICKUP", EliteEquipmentPickupDesc);
-            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_DESCRIPTION", EliteEquipmentFullDescription);
-            LanguageAPI.Add("AFFIX_" + EliteAffixToken + "_LORE", EliteEquipmentLore);
+            LanguageAPI.Add(EliteAffixToken + "_NAME", EliteEquipmentName);
+            LanguageAPI.Add(EliteAffixToken + "_PICKUP", EliteEquipmentPickupDesc);
+            LanguageAPI.Add(EliteAffixToken + "_DESCRIPTION", EliteEquipmentFullDescription);
+            LanguageAPI.Add(EliteAffixToken + "_LORE", EliteEquipmentLore);
         }
 
         protected void CreateEquipment()
         {
             EliteEquipmentDef = ScriptableObject.CreateInstance<EquipmentDef>();
-            EliteEquipmentDef.name = "AFFIX_" + EliteAffixToken;
-            EliteEquipmentDef.nameToken = "AFFIX_" + EliteAffixToken + "_NAME";
-            EliteEquipmentDef.pickupToken = "AFFIX_" + EliteAffixToken + "_PICKUP";
-            EliteEquipmentDef.descriptionToken = "AFFIX_" + EliteAffixToken + "_DESCRIPTION";
-            EliteEquipmentDef.loreToken = "AFFIX_" + EliteAffixToken + "_LORE";
+            EliteEquipmentDef.name = EliteAffixToken;
+            EliteEquipmentDef.nameToken = EliteAffixToken + "_NAME";
+            EliteEquipmentDef.pickupToken = EliteAffixToken + "_PICKUP";
+            EliteEquipmentDef.descriptionToken = EliteAffixToken + "_DESCRIPTION";
+            EliteEquipmentDef.loreToken = EliteAffixToken + "_LORE";
             EliteEquipmentDef.pickupModelPrefab = EliteEquipmentModel;
             EliteEquipmentDef.pickupIconSprite = EliteEquipmentIcon;
             EliteEquipmentDef.appearsInSinglePlayer = false;
@@ -103,6 +103,19 @@ namespace WispMod.Modules.Elite
             EliteEquipmentDef.passiveBuffDef = EliteBuffDef;
 
             EliteAPI.Add(new CustomElite(EliteDef, CanAppearInEliteTiers));
+            On.RoR2.CharacterModel.UpdateOverlays += AddEliteOverlay;
+        }
+
+        /// <summary>
+        /// A body with the elite's buff wears EliteMaterial as an overlay, after the game's own ones.
+        /// </summary>
+        private void AddEliteOverlay(On.RoR2.CharacterModel.orig_UpdateOverlays orig, CharacterModel self)
+        {
+            orig(self);
+            if (EliteMaterial && self.body && self.body.HasBuff(EliteBuffDef) && self.activeOverlayCount < CharacterModel.maxOverlays)
+            {
+                self.currentOverlays[self.activeOverlayCount++] = EliteMaterial;
+            }
         }
 
         private bool PerformEquipmentAction(On.RoR2.EquipmentSlot.orig_PerformEquipmentAction orig, EquipmentSlot self, EquipmentDef equipmentDef)

@@ -261,7 +261,8 @@ namespace WispMod.Modules.Survivors
             skillDef.baseRechargeInterval = rechargeInterval;
             skillDef.baseMaxStock = maxStock;
             ContentPacks.skillDefs.Add(skillDef);
-            if (!States.entityStates.Contains(state))
+            // The mod's content adds only its own states; the game holds its own (Idle).
+            if (state.Assembly == typeof(Wisp).Assembly && !States.entityStates.Contains(state))
             {
                 States.entityStates.Add(state);
             }
