@@ -103,8 +103,15 @@ namespace WispMod.Modules.Elite
             EliteEquipmentDef.passiveBuffDef = EliteBuffDef;
 
             EliteAPI.Add(new CustomElite(EliteDef, CanAppearInEliteTiers));
-            On.RoR2.CharacterModel.UpdateOverlays += AddEliteOverlay;
+            // EliteMaterial may load from the bundle on each read, so it is read once here.
+            eliteMaterial = EliteMaterial;
+            if (eliteMaterial)
+            {
+                On.RoR2.CharacterModel.UpdateOverlays += AddEliteOverlay;
+            }
         }
+
+        private Material eliteMaterial;
 
         /// <summary>
         /// A body with the elite's buff wears EliteMaterial as an overlay, after the game's own ones.
@@ -112,9 +119,9 @@ namespace WispMod.Modules.Elite
         private void AddEliteOverlay(On.RoR2.CharacterModel.orig_UpdateOverlays orig, CharacterModel self)
         {
             orig(self);
-            if (EliteMaterial && self.body && self.body.HasBuff(EliteBuffDef) && self.activeOverlayCount < CharacterModel.maxOverlays)
+            if (self.body && self.body.HasBuff(EliteBuffDef) && self.activeOverlayCount < CharacterModel.maxOverlays)
             {
-                self.currentOverlays[self.activeOverlayCount++] = EliteMaterial;
+                self.currentOverlays[self.activeOverlayCount++] = eliteMaterial;
             }
         }
 
