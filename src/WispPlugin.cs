@@ -341,7 +341,7 @@ namespace WispMod
 
             if (self.body)
             {
-                if (self.body.HasBuff(EliteEquipmentBase.EliteBuffDef) && self.body.isPlayerControlled)
+                if (self.body.HasBuff(nullifierEliteDef) && self.body.isPlayerControlled)
                 {
                     // The config value is a percent from 0 to 100. At 100 or more, every hit is
                     // blocked.

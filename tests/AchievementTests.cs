@@ -20,12 +20,15 @@ namespace WispMod.Tests
             return Host.localUser.userProfile.HasUnlockable(def);
         }
 
-        private static void Kill(string body, CharacterBody attacker, params string[] buffs)
+        private static void Kill(string body, CharacterBody attacker, params string[] buffs) => Hit(body, attacker, buffs, 1e6f);
+
+        /// <summary>Hits a new monster with each damage in turn, in one frame.</summary>
+        private static void Hit(string body, CharacterBody attacker, string[] buffs, params float[] damages)
         {
             CharacterBody victim = Game.Monster(10f, body);
             Host.Step();
             foreach (string buff in buffs) victim.AddBuff(Game.Buff(buff));
-            victim.healthComponent.TakeDamage(new DamageInfo { damage = 1e6f, attacker = attacker ? attacker.gameObject : null });
+            foreach (float damage in damages) victim.healthComponent.TakeDamage(new DamageInfo { damage = damage, attacker = attacker ? attacker.gameObject : null });
             Host.Step();
         }
 
@@ -51,13 +54,24 @@ namespace WispMod.Tests
             Host.Step();
         }
 
+        /// <summary>Leaves the run mid-way, with no game over, and starts a new simulacrum run.</summary>
+        private static void Leave()
+        {
+            UnityEngine.Object.Destroy(Run.instance.gameObject);
+            Host.Step();
+            Host.StartRun(true);
+            Host.Step();
+        }
+
         private const string Breach = "WispBreachSurgeDebuff", ScepterBreach = "WispBreachSurgeScepterDebuff", DeathMark = "bdDeathMark";
 
         /// <summary>Each rule: its reward, the events just short of it, the event that meets it.</summary>
         private static IEnumerable<(string reward, Action shortOf, Action meet)> Rules() => new (string, Action, Action)[]
         {
-            // 19 counted kills, then the 60 s window runs out; 19 more and one kill without the debuff.
-            ("PULL", () => { Kills(19, Breach); Host.Run(61f); Kills(19, ScepterBreach); Kills(1); }, () => Kills(1, Breach)),
+            // 19 counted kills, then the 60 s window runs out; 18 more, one kill without the debuff, a strong hit
+            // that leaves a debuffed monster alive, and a kill followed by a hit on the dead body.
+            ("PULL", () => { Kills(19, Breach); Host.Run(61f); Kills(18, ScepterBreach); Kills(1); Hit("BeetleBody", wisp, new[] { Breach }, 400f); Hit("BeetleBody", wisp, new[] { Breach }, 1e6f, 1e6f); },
+                () => Kills(1, Breach)),
             // 4 Grandparents in a run, the run ends, 4 more in the next.
             ("NOVAUNLOCKABLE", () => { for (int i = 0; i < 4; i++) Kill("GrandParentBody", null); End(true); for (int i = 0; i < 4; i++) Kill("GrandParentBody", wisp); },
                 () => Kill("GrandParentBody", wisp)),
@@ -67,8 +81,10 @@ namespace WispMod.Tests
             ("ROAR", () => { Suffer(99999f); End(true); Suffer(1f); End(false); }, () => { Suffer(100000f); Assert.False(Unlocked("ROAR")); End(false); }),
             // A Voidling death with no attacker then a win; a kill then a loss; then a win without a kill.
             ("VOIDUNLOCKABLE", () => { Kill("VoidRaidCrabBody", null); End(true); Kill("VoidRaidCrabBody", wisp); End(false); End(true); }, () => { Kill("VoidRaidCrabBody", wisp); End(true); }),
-            // Wave 49 then a loss; wave 50 then a win; wave 50 without an ending. Then the player dies and the game is lost.
-            ("GHOSTSKIN", () => { End(true, true); Waves(49); End(false, true); Waves(50); End(true, true); Waves(50); }, () => { player.healthComponent.Suicide(); Host.Step(); End(false); }),
+            // Wave 49 then a loss; wave 50 then a win; wave 50, the run left without an ending, then a loss early in the next;
+            // wave 50 without an ending. Then the player dies and the game is lost.
+            ("GHOSTSKIN", () => { End(true, true); Waves(49); End(false, true); Waves(50); End(true, true); Waves(50); Leave(); End(false, true); Waves(50); },
+                () => { player.healthComponent.Suicide(); Host.Step(); End(false); }),
             // 30 on a monster's master, 29 on the player's.
             ("GLOOM", () => { Game.Monster(20f).master.inventory.GiveItem(RoR2Content.Items.SlowOnHit, 30); player.master.inventory.GiveItem(RoR2Content.Items.SlowOnHit, 29); },
                 () => player.master.inventory.GiveItem(RoR2Content.Items.SlowOnHit)),

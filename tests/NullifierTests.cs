@@ -48,6 +48,11 @@ namespace WispMod.Tests
             Host.Step();
             Assert.NotEqual(turn, ring.localRotation);
 
+            // An engineer's turret whose owner has no body is destroyed in the bubble.
+            CharacterBody turret = Host.SpawnMonster("EngiTurretBody", new Vector3(0f, 0f, 1f), TeamIndex.Player);
+            Host.Run(0.5f);
+            Assert.False(turret);
+
             wisp.transform.position = new Vector3(0f, 0f, 100f);
             Host.Run(Config.nullifierBaseDebuffLength.Value + 0.5f);
             Assert.False(wisp.HasBuff(Buffs.nullifierDebuff));
@@ -61,6 +66,8 @@ namespace WispMod.Tests
         {
             if (Game.Isolate(this)) return;
             Game.Start();
+            // As another elite's Init after the Nullifier's would, the shared static names another buff.
+            EliteEquipmentBase.EliteBuffDef = ScriptableObject.CreateInstance<BuffDef>();
             CharacterBody wisp = Game.Wisp();
             CharacterBody monster = Game.Monster(5f);
             Host.Step();

@@ -24,6 +24,8 @@ namespace WispMod.Tests
             return drops;
         }
 
+        private static int Burns(params HealthComponent[] victims) => victims.Sum(h => DotController.FindDotController(h.gameObject).GetStackCount(DotController.DotIndex.Burn));
+
         [Fact]
         public void The_wisp_starts_with_Sol_Gate_whose_beam_burns_a_monster_ahead_until_a_skill_is_pressed()
         {
@@ -32,6 +34,9 @@ namespace WispMod.Tests
             CharacterBody wisp = Game.Wisp();
             HealthComponent monster = Game.Monster(20f).healthComponent, behind = Game.Monster(40f).healthComponent;
             Host.Step();
+            wisp.level = 3f;
+            wisp.baseCrit = 0f; // no crit doubles a tick
+            wisp.RecalculateStats();
 
             EquipmentDef solGate = EquipmentCatalog.GetEquipmentDef(EquipmentCatalog.FindEquipmentIndex("EQUIPMENT_SOL_GATE"));
             Assert.Equal(solGate.equipmentIndex, wisp.inventory.currentEquipmentIndex);
@@ -46,11 +51,15 @@ namespace WispMod.Tests
             // Sol Gate shows on the Wisp's chest.
             Transform chest = wisp.modelLocator.modelTransform.GetComponent<ChildLocator>().FindChild("Chest");
             Assert.Contains(chest.GetComponentsInChildren<Transform>(), t => t.name == Modules.Assets.solGatePrefab.name + "(Clone)");
-            List<float> drops = Drops(monster, 60);
-            Assert.InRange(drops.Count, 12, 20);
-            Assert.All(drops, d => Assert.Equal(12f, d));
+            List<float> drops = Drops(monster, 150);
+            Assert.InRange(drops.Count, 30, 50);
+            // Each tick deals the Wisp's damage at its level.
+            Assert.All(drops, d => Assert.Equal(wisp.damage, d, 3));
+            Assert.True(wisp.damage > wisp.baseDamage);
             // No body stops the beam: the monster behind burns too.
             Assert.True(behind.health < behind.fullHealth);
+            // About 70% of the ticks on each of the two set it on fire.
+            Assert.InRange(Burns(monster, behind) / (2.0 * drops.Count), 0.55, 0.85);
 
             wisp.inputBank.skill1.down = true;
             Host.Step(3);
@@ -62,16 +71,21 @@ namespace WispMod.Tests
             other.transform.position = new Vector3(3f, 0f, 0f);
             other.inputBank.aimDirection = (monster.transform.position - other.transform.position).normalized;
             other.baseCrit = 0f; // no crit doubles a tick
+            other.levelDamage = 2.4f;
+            other.level = 3f;
             other.master.inventory.GiveEquipmentString("EQUIPMENT_SOL_GATE");
-            Host.Step(30);
+            Host.Run(5f); // the Wisp's burns run out
+            monster.Heal(monster.fullHealth, default);
             float health = monster.health;
             Game.Press(ref other.inputBank.activateEquipment);
             Assert.NotNull(other.GetComponent<SolGate.SolGateHandler>());
             Host.Run(0.95f);
             Assert.Equal(health, monster.health);
-            drops = Drops(monster, 60);
-            Assert.InRange(drops.Count, 12, 20);
-            Assert.All(drops, d => Assert.Equal(12f, d));
+            drops = Drops(monster, 150);
+            Assert.InRange(drops.Count, 30, 50);
+            Assert.InRange(Burns(monster) / (double)drops.Count, 0.55, 0.85);
+            Assert.All(drops, d => Assert.Equal(other.damage, d, 3));
+            Assert.True(other.damage > other.baseDamage);
         }
 
         [Fact]

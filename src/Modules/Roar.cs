@@ -53,13 +53,14 @@ namespace WispMod.Modules
             base.FixedUpdate();
             stopwatch += Time.fixedDeltaTime;
 
-            // Everything below runs in a single tick, and only on the server. Setting the next
-            // state right after the effects keeps them from firing again.
+            // Everything below runs in a single tick: the shockwave shows on every instance, the
+            // effects apply only on the server, then every instance leaves the state, which keeps
+            // them from firing again.
             if (stopwatch >= 0.2f)
             {
+                wispCon.roarShockwaveParticle.Play();
                 if (NetworkServer.active)
                 {
-                    wispCon.roarShockwaveParticle.Play();
                     // Must run before ApplyBleed, which iterates the list filled here.
                     GetSearchTargets();
                     ApplyBleed();
@@ -67,9 +68,8 @@ namespace WispMod.Modules
                     // 256 is the squared radius: 16 × 16, matching the search and blast radius.
                     // The buff lasts 20 s.
                     BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, Buffs.roarBuff, 20f);
-
-                    outer.SetNextStateToMain();
                 }
+                outer.SetNextStateToMain();
             }
         }
         /// <summary>

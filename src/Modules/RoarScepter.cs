@@ -52,13 +52,13 @@ namespace WispMod.Modules
             base.FixedUpdate();
             stopwatch += Time.fixedDeltaTime;
 
-            // Fires once on the server after 0.2 s. The state change queued in the same tick stops
-            // the effects from repeating.
+            // Fires once after 0.2 s: the shockwave on every instance, the effects on the server.
+            // The state change queued in the same tick, on every instance, stops them repeating.
             if (stopwatch >= 0.2f)
             {
+                wispCon.roarShockwaveParticle.Play();
                 if (NetworkServer.active)
                 {
-                    wispCon.roarShockwaveParticle.Play();
                     // Fills hurtBoxesInRange, so it has to come before ApplyBleed.
                     GetSearchTargets();
                     ApplyBleed();
@@ -66,9 +66,8 @@ namespace WispMod.Modules
                     // radiusSqr 256 means 16 units, the same as the search and blast. The buff
                     // lasts 20 s.
                     BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, Buffs.roarScepterBuff, 20f);
-
-                    outer.SetNextStateToMain();
                 }
+                outer.SetNextStateToMain();
             }
         }
         /// <summary>

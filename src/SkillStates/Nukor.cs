@@ -158,7 +158,12 @@ namespace WispMod.SkillStates
                     return (!info.entityObject || info.entityObject != bulletAttack.owner) && BulletAttack.defaultFilterCallback.Invoke(bulletAttackRef, ref info);
                 };
 
-                bulletAttack.Fire();
+                // Only the authority fires, so other peers running this state add no second shot
+                // and no second ricochet.
+                if (base.isAuthority)
+                {
+                    bulletAttack.Fire();
+                }
                 // A ricochet needs a hurtbox hit with a health component. Hitting world geometry
                 // alone never starts one.
                 if (hasHit)

@@ -43,9 +43,11 @@ namespace WispMod.SkillStates
                 endPoint = wispCon.originalLoc + (wispCon.aimDir.normalized * 25);
             }
             // Only the authority asks for the clone position. Teleport then waits for
-            // WispPlugin.clientWispUpdatedRecently.
+            // WispPlugin.clientWispUpdatedRecently, cleared first so a late reply to an earlier
+            // reactivation is not taken for this one.
             if (base.isAuthority)
             {
+                WispPlugin.clientWispUpdatedRecently = false;
                 ClientWispChildPositionNetworkRequest clientWispChildPosition = new ClientWispChildPositionNetworkRequest(base.characterBody.masterObjectId);
                 clientWispChildPosition.Send(R2API.Networking.NetworkDestination.Server);
             }
@@ -85,7 +87,7 @@ namespace WispMod.SkillStates
                     Teleport();
                 }
                 // After 0.5 s without a fresh position, fall back to the computed endpoint.
-                if (stopwatch > teleportMaxWait)
+                else if (stopwatch > teleportMaxWait)
                 {
                     FallbackTeleport();
                 }
@@ -114,7 +116,7 @@ namespace WispMod.SkillStates
             RaycastHit raycastHit;
             // The ray runs from the throw origin for the distance travelled. If it is blocked, the
             // body lands 1.5 units short of the hit point instead of inside the surface.
-            if (Physics.Raycast(ray, out raycastHit, 25 * wispCon.wispStopwatch))
+            if (Physics.Raycast(ray, out raycastHit, Vector3.Distance(wispCon.originalLoc, endPoint)))
             {
                 endPoint = raycastHit.point - (originalDirectionalVector * 1.5f);
             }

@@ -240,6 +240,7 @@ namespace WispMod.Modules.Achievements
         /// </summary>
         private void HealthComponent_TakeDamage(On.RoR2.HealthComponent.orig_TakeDamage orig, HealthComponent self, DamageInfo info)
         {
+            bool wasAlive = self && self.alive;
             orig(self, info);
 
             if (info.attacker)
@@ -255,10 +256,9 @@ namespace WispMod.Modules.Achievements
                             {
                                 if (self.body.HasBuff(Buffs.breachsurgeDebuff) || self.body.HasBuff(Buffs.breachsurgescepterDebuff))
                                 {
-                                    // A hit counts as a kill when the combined health left is no
-                                    // more than the hit's damage. The number is compared, and no
-                                    // death event is checked.
-                                    if (self.combinedHealth <= info.damage)
+                                    // A hit counts as a kill when it takes a living body to no
+                                    // health left, so hits on an already dead body do not count.
+                                    if (wasAlive && !self.alive)
                                     {
                                         breachKilled++;
                                         // Setting this again while the timer runs does not restart

@@ -43,10 +43,11 @@ namespace WispMod.Modules.Achievements
         public override void OnInstall()
         {
             base.OnInstall();
-            // OnUninstall must remove these same two handlers, or they keep firing after
+            // OnUninstall must remove these same three handlers, or they keep firing after
             // uninstall.
             InfiniteTowerRun.onAllEnemiesDefeatedServer += OnAllEnemiesDefeatedServer;
             Run.onClientGameOverGlobal += ClearCheck;
+            Run.onRunDestroyGlobal += ResetCheck;
         }
 
         //remove any requirements for having this achievement here
@@ -55,13 +56,19 @@ namespace WispMod.Modules.Achievements
             base.OnUninstall();
             InfiniteTowerRun.onAllEnemiesDefeatedServer -= OnAllEnemiesDefeatedServer;
             Run.onClientGameOverGlobal -= ClearCheck;
+            Run.onRunDestroyGlobal -= ResetCheck;
         }
 
         /// <summary>
         /// Set by the wave hook and read at game over, so it carries across the waves of one run
-        /// until the reset below.
+        /// until the reset below, or until the run is destroyed without a game over.
         /// </summary>
         bool satisfiedRequirement = false;
+
+        void ResetCheck(Run run)
+        {
+            satisfiedRequirement = false;
+        }
 
         void OnAllEnemiesDefeatedServer(InfiniteTowerWaveController waveController)
         {

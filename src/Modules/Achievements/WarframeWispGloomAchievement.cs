@@ -60,9 +60,9 @@ namespace WispMod.Modules.Achievements
             // the count is read.
             orig.Invoke(self);
 
-            // The team check lets in any master on the player team, not only the one the player
-            // controls. The body requirement below narrows it further.
-            if ((bool)self && self.teamIndex == TeamIndex.Player && (bool)self.inventory)
+            // Only the local user's own master counts, not another player's or an ally's. The body
+            // requirement below narrows it further.
+            if ((bool)self && self.teamIndex == TeamIndex.Player && self == localUser.cachedMaster && (bool)self.inventory)
             {
                 if (InventoryCheck(self.inventory))
                 {

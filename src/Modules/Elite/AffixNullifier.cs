@@ -858,7 +858,7 @@ namespace WispMod.Modules.Elite
         private void GiveNullifierControllerOnBuff(On.RoR2.CharacterBody.orig_OnBuffFirstStackGained orig, CharacterBody self, BuffDef buffDef)
         {
             orig.Invoke(self, buffDef);
-            if (buffDef == EliteBuffDef && !self.isPlayerControlled)
+            if (buffDef == WispPlugin.nullifierEliteDef && !self.isPlayerControlled)
             {
                 NullifierController NullifierController = self.GetComponent<NullifierController>();
                 if (!NullifierController)
@@ -878,7 +878,7 @@ namespace WispMod.Modules.Elite
 
         private void RemoveNullifierControllerOnBuff(On.RoR2.CharacterBody.orig_OnBuffFinalStackLost orig, CharacterBody self, BuffDef buffDef)
         {
-            if (buffDef == EliteBuffDef)
+            if (buffDef == WispPlugin.nullifierEliteDef)
             {
                 NullifierController NullifierController = self.GetComponent<NullifierController>();
                 if (NullifierController)
@@ -925,7 +925,7 @@ namespace WispMod.Modules.Elite
 
             public void Awake()
             {
-                moteTurrentTriggerObject = Instantiate(new GameObject());
+                moteTurrentTriggerObject = new GameObject();
                 moteTurrentTriggerObject.transform.parent = gameObject.transform;
                 moteTurrentTriggerObject.layer = 9;
                 moteTurrentTriggerDestroyer = moteTurrentTriggerObject.AddComponent<SphereCollider>();
@@ -938,7 +938,7 @@ namespace WispMod.Modules.Elite
             {
                 self = gameObject.GetComponent<CharacterBody>();
                 selfHealthComponent = self.healthComponent;
-                self.baseMaxShield = self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
+                self.baseMaxShield += self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
                 self.RecalculateStats();
                 originalMaxShield = self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
                 hasBeenSubtracted = false;
@@ -1074,10 +1074,11 @@ namespace WispMod.Modules.Elite
                             {
                                 SetDebuff(h.healthComponent.body);
                                 // turret check
-                                if ((h.healthComponent.body.name.Contains("EngiTurretBody") || h.healthComponent.body.name.Contains("EngiWalkerTurretBody") || h.healthComponent.body.name.Contains("EngiBeamTurretBody")) && !h.healthComponent.body.HasBuff(EliteBuffDef))
+                                if ((h.healthComponent.body.name.Contains("EngiTurretBody") || h.healthComponent.body.name.Contains("EngiWalkerTurretBody") || h.healthComponent.body.name.Contains("EngiBeamTurretBody")) && !h.healthComponent.body.HasBuff(WispPlugin.nullifierEliteDef))
                                 {
-                                    SkillLocator locator = h.healthComponent.body.master.minionOwnership.ownerMaster.GetBody().skillLocator;
-                                    if (locator.special.maxStock > locator.special.stock)
+                                    CharacterMaster ownerMaster = h.healthComponent.body.master.minionOwnership.ownerMaster;
+                                    SkillLocator locator = ownerMaster && ownerMaster.GetBody() ? ownerMaster.GetBody().skillLocator : null;
+                                    if (locator && locator.special.maxStock > locator.special.stock)
                                     {
                                         h.healthComponent.body.master.minionOwnership.ownerMaster.GetBody().skillLocator.special.AddOneStock();
                                     }
@@ -1140,7 +1141,7 @@ namespace WispMod.Modules.Elite
                     }
                     else
                     {
-                        if (!targetBody.HasBuff(EliteBuffDef))
+                        if (!targetBody.HasBuff(WispPlugin.nullifierEliteDef))
                         {
                             targetBody.AddTimedBuffAuthority(Buffs.nullifierDebuff.buffIndex, Config.nullifierBaseDebuffLength.Value);
                         }

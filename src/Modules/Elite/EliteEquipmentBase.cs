@@ -119,7 +119,7 @@ namespace WispMod.Modules.Elite
         private void AddEliteOverlay(On.RoR2.CharacterModel.orig_UpdateOverlays orig, CharacterModel self)
         {
             orig(self);
-            if (self.body && self.body.HasBuff(EliteBuffDef) && self.activeOverlayCount < CharacterModel.maxOverlays)
+            if (self.body && self.body.HasBuff(EliteEquipmentDef.passiveBuffDef) && self.activeOverlayCount < CharacterModel.maxOverlays)
             {
                 self.currentOverlays[self.activeOverlayCount++] = eliteMaterial;
             }

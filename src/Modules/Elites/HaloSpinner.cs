@@ -28,9 +28,9 @@ namespace WispMod.Modules.Elites
 
         public void Update()
         {
-            child1.transform.Rotate(0, child1Speed * Time.fixedDeltaTime, 0, Space.Self);
-            child2.transform.Rotate(0, child2Speed * Time.fixedDeltaTime, 0, Space.Self);
-            child3.transform.Rotate(0, child3Speed * Time.fixedDeltaTime, 0, Space.Self);
+            child1.transform.Rotate(0, child1Speed * Time.deltaTime, 0, Space.Self);
+            child2.transform.Rotate(0, child2Speed * Time.deltaTime, 0, Space.Self);
+            child3.transform.Rotate(0, child3Speed * Time.deltaTime, 0, Space.Self);
         }
 
         public void OnDestroy()

@@ -361,7 +361,7 @@ namespace WispMod.Modules.Equipment
                     bulletCount = 1,
                     aimVector = aimRay.direction,
                     origin = aimRay.origin,
-                    damage = 1 * charBody.baseDamage,
+                    damage = 1 * charBody.damage,
                     damageColorIndex = DamageColorIndex.Default,
                     damageType = DamageType.Generic,
                     falloffModel = BulletAttack.FalloffModel.None,
@@ -501,7 +501,7 @@ namespace WispMod.Modules.Equipment
                         var healthComponent = hitInfo.entityObject.GetComponent<HealthComponent>();
 
                         DamageInfo damageInfo = new DamageInfo();
-                        damageInfo.damage = 1 * charBody.baseDamage;
+                        damageInfo.damage = 1 * charBody.damage;
                         damageInfo.force = Vector3.zero;
                         damageInfo.damageType = DamageType.Generic;
                         damageInfo.attacker = charBody.gameObject;
@@ -512,7 +512,7 @@ namespace WispMod.Modules.Equipment
                         healthComponent.TakeDamage(damageInfo);
                     }
 
-                    int igniteChance = UnityEngine.Random.Range(1, 10);
+                    int igniteChance = UnityEngine.Random.Range(1, 11);
 
                     //funny luck bullshitery
                     float multiplier = charBody.master.luck;
@@ -521,7 +521,7 @@ namespace WispMod.Modules.Equipment
                         multiplier = 1;
                     }
 
-                    if ((igniteChance * multiplier) >= 7)
+                    if ((igniteChance * multiplier) >= 4)
                     {
                         if (!(hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex == TeamIndex.Player))
                         {

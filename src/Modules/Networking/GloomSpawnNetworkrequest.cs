@@ -36,7 +36,7 @@ namespace WispMod.Modules.Networking
             GameObject masterObject = Util.FindNetworkObject(netID);
             CharacterMaster master = masterObject.GetComponent<CharacterMaster>();
             CharacterBody body = master.GetBody();
-            GameObject charObj = body.gameObject;
+            GameObject charObj = body ? body.gameObject : null;
             if (body)
             {
                 if (charObj)

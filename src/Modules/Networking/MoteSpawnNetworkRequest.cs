@@ -109,11 +109,11 @@ namespace WispMod.Modules.Networking
             GameObject masterObject = Util.FindNetworkObject(netID);
             GameObject bodyObject = masterObject.GetComponent<CharacterMaster>().GetBodyObject();
             CharacterBody body = masterObject.GetComponent<CharacterMaster>().GetBody();
-            if (!body.hasEffectiveAuthority)
+            if (body && !body.hasEffectiveAuthority)
             {
                 EntityStateMachine[] eSM = bodyObject.GetComponents<EntityStateMachine>();
 
-                if (!eSM[0])
+                if (eSM.Length == 0 || !eSM[0])
                 {
                     Debug.LogWarning("StateMachine search failed! Wrong object?");
                     return;
@@ -170,7 +170,7 @@ namespace WispMod.Modules.Networking
             GameObject masterObject = Util.FindNetworkObject(netID);
             CharacterMaster master = masterObject.GetComponent<CharacterMaster>();
             CharacterBody body = master.GetBody();
-            GameObject charObj = body.gameObject;
+            GameObject charObj = body ? body.gameObject : null;
             SpawnShadowMote();
         }
 

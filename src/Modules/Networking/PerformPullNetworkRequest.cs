@@ -54,6 +54,7 @@ namespace WispMod.Modules.Networking
                 GameObject masterObject = Util.FindNetworkObject(netID);
                 CharacterMaster master = masterObject.GetComponent<CharacterMaster>();
                 CharacterBody body = master.GetBody();
+                if (!body) return;
                 bodyObj = body.gameObject;
                 GravitatePickupComponent gravitate = bodyObj.AddComponent<GravitatePickupComponent>();
                 gravitate.bodyObj = bodyObj;

@@ -44,6 +44,7 @@ namespace WispMod.Modules.Networking
             }
             GameObject bodyObject = masterObject.GetComponent<CharacterMaster>().GetBodyObject();
             CharacterBody body = masterObject.GetComponent<CharacterMaster>().GetBody();
+            if (!body) return;
             Modules.Equipment.SolGate.SolGateHandler solGateHandler = bodyObject.GetComponent<Modules.Equipment.SolGate.SolGateHandler>();
             if (solGateHandler != null)
             {

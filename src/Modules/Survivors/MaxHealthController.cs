@@ -24,6 +24,7 @@ namespace WispMod.Modules.Survivors
             if (stopwatch > buffduration + secondsToAdd)
             {
                 body.baseMaxHealth -= 300f;
+                enabled = false;
                 Destroy(instance);
             }
         }

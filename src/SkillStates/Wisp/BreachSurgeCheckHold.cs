@@ -33,7 +33,7 @@ namespace WispMod.SkillStates.Wisp
         {
             base.FixedUpdate();
 
-            if (inputBank.skill4.down)
+            if (base.isAuthority && inputBank.skill4.down)
             {
                 if (fixedAge > timeToHold)
                 {
@@ -41,7 +41,7 @@ namespace WispMod.SkillStates.Wisp
                 }
             }
 
-            if (!inputBank.skill4.down)
+            if (base.isAuthority && !inputBank.skill4.down)
             {
                 this.outer.SetNextState(new BreachSurge { shouldTeleport = false });
             }

@@ -58,8 +58,8 @@ namespace WispMod.SkillStates.Wisp
 
             this.buttonHeldTimer = 0.0f;
 
-            // The beam exists on every instance, but is networked and destroyed only where the
-            // server is active.
+            // The beam exists on every instance. It is networked where the server is active, and
+            // each instance destroys its own on exit.
             this.beam = Object.Instantiate(Modules.Assets.beam);
             if(NetworkServer.active) { NetworkServer.Spawn(beam); }
 
@@ -76,7 +76,7 @@ namespace WispMod.SkillStates.Wisp
                 bulletCount = 1,
                 aimVector = this.aimRay.direction,
                 origin = this.aimRay.origin,
-                damage = 1f * charBody.baseDamage,
+                damage = 1f * charBody.damage,
                 damageColorIndex = DamageColorIndex.Default,
                 damageType = DamageType.Generic,
                 falloffModel = BulletAttack.FalloffModel.None,
@@ -135,7 +135,7 @@ namespace WispMod.SkillStates.Wisp
             this.mainBeam.Stop();
             this.beamStart.Stop();
 
-            if (NetworkServer.active) { NetworkServer.Destroy(beam); }
+            if (NetworkServer.active) { NetworkServer.Destroy(beam); } else { Destroy(beam); }
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace WispMod.SkillStates.Wisp
         }
 
         /// <summary>
-        /// For non-player hurtboxes this applies its own hit of 1× base damage with a crit roll,
+        /// For non-player hurtboxes this applies its own hit of 1× damage with a crit roll,
         /// and may add burn. Hits without a hurtbox return false.
         /// </summary>
         public bool laserHitCallback(BulletAttack bulletRef, ref BulletAttack.BulletHit hitInfo)
@@ -235,7 +235,7 @@ namespace WispMod.SkillStates.Wisp
                     HealthComponent victim = hitInfo.entityObject.GetComponent<HealthComponent>();
 
                     DamageInfo damageInfo = new DamageInfo();
-                    damageInfo.damage = (1f * charBody.baseDamage);
+                    damageInfo.damage = (1f * charBody.damage);
                     damageInfo.force = Vector3.zero;
                     damageInfo.damageType = DamageType.Generic;
                     damageInfo.attacker = charBody.gameObject;
@@ -246,12 +246,12 @@ namespace WispMod.SkillStates.Wisp
                     victim.TakeDamage(damageInfo);
 
                 }
-                // The integer Range excludes the max, so rolls are 1 to 9. Luck is floored at 1.
-                // At luck 1, burn needs 7 to 9 (3 in 9). At luck 2 it needs 4 to 9 (6 in 9).
-                int randomRoll = UnityEngine.Random.Range(1, 10);
+                // The integer Range excludes the max, so rolls are 1 to 10. Luck is floored at 1.
+                // At luck 1, burn needs 4 to 10 (7 in 10). At luck 2 it needs 2 to 10 (9 in 10).
+                int randomRoll = UnityEngine.Random.Range(1, 11);
                 float luk = base.characterBody.master.luck;
                 if (luk < 1) luk = 1;
-                if ((randomRoll * luk) >= 7)
+                if ((randomRoll * luk) >= 4)
                 {
                     if (hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex != TeamIndex.Player)
                     {

@@ -29,7 +29,7 @@ namespace WispMod.Modules.Networking.Nukor
             GameObject master = Util.FindNetworkObject(netID);
             CharacterMaster charMaster = master.GetComponent<CharacterMaster>();
             CharacterBody body = charMaster.GetBody();
-            GameObject bodyObject = body.gameObject;
+            GameObject bodyObject = body ? body.gameObject : null;
 
             if (bodyObject)
             {
@@ -71,7 +71,7 @@ namespace WispMod.Modules.Networking.Nukor
             GameObject master = Util.FindNetworkObject(netID);
             CharacterMaster charMaster = master.GetComponent<CharacterMaster>();
             CharacterBody body = charMaster.GetBody();
-            GameObject bodyObject = body.gameObject;
+            GameObject bodyObject = body ? body.gameObject : null;
 
             if (bodyObject)
             {

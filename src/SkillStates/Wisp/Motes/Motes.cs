@@ -81,9 +81,8 @@ namespace WispMod.SkillStates.Wisp.Motes
                 {
                     targetBody = targetPlayer.GetComponent<CharacterBody>();
                 }
-                // Advances by the fixed step, not the frame time, so flight speed depends on the
-                // frame rate.
-                stopwatch += Time.fixedDeltaTime;
+                // Advances by the frame time, so flight speed does not depend on the frame rate.
+                stopwatch += Time.deltaTime;
                 if (isFlyingFromMote)
                 {
                     LerpPosition();
@@ -160,9 +159,8 @@ namespace WispMod.SkillStates.Wisp.Motes
                 }
                 if (startedRotating) 
                 {
-                    // Intended as 45 degrees per second, but it is scaled by the fixed step every
-                    // frame.
-                    spinner.Rotate(0, 45 * Time.fixedDeltaTime, 0, Space.Self);
+                    // 45 degrees per second, scaled by the frame time.
+                    spinner.Rotate(0, 45 * Time.deltaTime, 0, Space.Self);
                     if (!healthSeed && !hasteSeed) 
                     {
                         prepareForDeletion = true;

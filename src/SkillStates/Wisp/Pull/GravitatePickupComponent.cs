@@ -35,6 +35,11 @@ namespace WispMod.SkillStates.Wisp.Pull
 
         }
 
+        public void OnDestroy()
+        {
+            UnHook();
+        }
+
         public void OnHook()
         {
             On.RoR2.GravitatePickup.FixedUpdate += GravitatePickup_Update;
