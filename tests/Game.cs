@@ -8,6 +8,8 @@ using System.Runtime.Loader;
 using RoR2;
 using StandIn;
 using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
 using WispMod;
 
 namespace WispMod.Tests
@@ -72,6 +74,19 @@ namespace WispMod.Tests
             UserProfile profile = Host.localUser.userProfile;
             profile.AddUnlockToProfile(BodyCatalog.FindBodyPrefab("WarframeWispBody").GetComponents<GenericSkill>()[slot].skillFamily.variants[variant].unlockableDef);
             profile.loadout.bodyLoadoutManager.SetSkillVariant(BodyCatalog.FindBodyIndex("WarframeWispBody"), slot, variant);
+        }
+
+        /// <summary>As a client that is not the host, taps special once it has recharged: the state starts, then ends.</summary>
+        public static void SpecialEndsOnClient<TState>(CharacterBody wisp)
+        {
+            Host.Run(15f);
+            NetworkServer.active = false;
+            Press(ref wisp.inputBank.skill4);
+            EntityStateMachine weapon = EntityStateMachine.FindByCustomName(wisp.gameObject, "Weapon");
+            Assert.IsType<TState>(weapon.state);
+            Host.Run(0.4f);
+            Assert.IsNotType<TState>(weapon.state);
+            NetworkServer.active = true;
         }
 
         public static BuffDef Buff(string name) => BuffCatalog.GetBuffDef(BuffCatalog.FindBuffIndex(name));

@@ -2,7 +2,6 @@ using System.Linq;
 using RoR2;
 using StandIn;
 using UnityEngine;
-using UnityEngine.Networking;
 using Xunit;
 
 namespace WispMod.Tests
@@ -56,14 +55,7 @@ namespace WispMod.Tests
             Assert.False(ally.HasBuff(Game.Buff("WispRoarBuff")));
             Assert.Equal(damage * 2.5f, ally.damage, 3);
             // On a client that is not the host, it ends too.
-            Host.Run(15f);
-            NetworkServer.active = false;
-            Game.Press(ref wisp.inputBank.skill4);
-            EntityStateMachine weapon = EntityStateMachine.FindByCustomName(wisp.gameObject, "Weapon");
-            Assert.IsType<WispMod.Modules.RoarScepter>(weapon.state);
-            Host.Run(0.4f);
-            Assert.IsNotType<WispMod.Modules.RoarScepter>(weapon.state);
-            NetworkServer.active = true;
+            Game.SpecialEndsOnClient<WispMod.Modules.RoarScepter>(wisp);
 
             // Gloom: the players get the scepter lifesteal, which heals on a hit against a target without gloom.
             CharacterBody target = Game.Monster(440f);

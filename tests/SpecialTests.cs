@@ -2,7 +2,6 @@ using System.Linq;
 using RoR2;
 using StandIn;
 using UnityEngine;
-using UnityEngine.Networking;
 using WispMod.Modules;
 using WispMod.Modules.Survivors;
 using WispMod.SkillStates.Wisp.Gloom;
@@ -74,13 +73,7 @@ namespace WispMod.Tests
             Assert.Equal(Vector3.zero, far.characterMotor.velocity);
 
             // On a client that is not the host, the roar ends too.
-            Host.Run(15f);
-            NetworkServer.active = false;
-            Game.Press(ref wisp.inputBank.skill4);
-            EntityStateMachine weapon = EntityStateMachine.FindByCustomName(wisp.gameObject, "Weapon");
-            Assert.IsType<Roar>(weapon.state);
-            Host.Run(0.4f);
-            Assert.IsNotType<Roar>(weapon.state);
+            Game.SpecialEndsOnClient<Roar>(wisp);
         }
     }
 }

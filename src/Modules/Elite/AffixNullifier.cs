@@ -1080,7 +1080,7 @@ namespace WispMod.Modules.Elite
                                     SkillLocator locator = ownerMaster && ownerMaster.GetBody() ? ownerMaster.GetBody().skillLocator : null;
                                     if (locator && locator.special.maxStock > locator.special.stock)
                                     {
-                                        h.healthComponent.body.master.minionOwnership.ownerMaster.GetBody().skillLocator.special.AddOneStock();
+                                        locator.special.AddOneStock();
                                     }
                                     h.healthComponent.Suicide();
                                 }
