@@ -938,9 +938,9 @@ namespace WispMod.Modules.Elite
             {
                 self = gameObject.GetComponent<CharacterBody>();
                 selfHealthComponent = self.healthComponent;
-                self.baseMaxShield += self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
-                self.RecalculateStats();
                 originalMaxShield = self.maxHealth * Config.nullifierBaseShieldPercentageOfHealth.Value;
+                self.baseMaxShield += originalMaxShield;
+                self.RecalculateStats();
                 hasBeenSubtracted = false;
 
                 Hook();
