@@ -147,7 +147,7 @@ namespace WispMod.SkillStates
         {
             if (ArrowRain.areaIndicatorPrefab)
             {
-                IndicatorInstance = Object.Instantiate<GameObject>(ArrowRain.areaIndicatorPrefab).transform;
+                IndicatorInstance = Object.Instantiate(ArrowRain.areaIndicatorPrefab).transform;
                 IndicatorInstance.localScale = Vector3.one * blastRadius;
             }
         }

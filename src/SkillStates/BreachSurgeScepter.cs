@@ -155,7 +155,7 @@ namespace WispMod.SkillStates
                 return;
             float num = 250f;
             RaycastHit raycastHit;
-            if (!Physics.Raycast(this.downRay, out raycastHit, num, (int)LayerIndex.world.mask))
+            if (!Physics.Raycast(this.downRay, out raycastHit, num, LayerIndex.world.mask))
                 return;
             this.IndicatorInstance.transform.position = raycastHit.point;
             this.IndicatorInstance.transform.up = raycastHit.normal;
@@ -165,7 +165,7 @@ namespace WispMod.SkillStates
         {
             if (!EntityStates.Huntress.ArrowRain.areaIndicatorPrefab)
                 return;
-            this.IndicatorInstance = UnityEngine.Object.Instantiate<GameObject>(EntityStates.Huntress.ArrowRain.areaIndicatorPrefab).transform;
+            this.IndicatorInstance = UnityEngine.Object.Instantiate(EntityStates.Huntress.ArrowRain.areaIndicatorPrefab).transform;
             // Scaled by the blast radius so the ring matches the area the surge covers.
             IndicatorInstance.localScale = Vector3.one * blastRadius;
         }

@@ -8,7 +8,6 @@ using R2API;
 using UnityEngine.Networking;
 using WispMod.Modules;
 using WispMod.Modules.Networking;
-using System.Linq;
 using R2API.Networking;
 using R2API.Networking.Interfaces;
 using WispMod.Modules.Survivors;
@@ -140,7 +139,7 @@ namespace WispMod.SkillStates
                 {
                     // The default hit handling runs first so normal damage still applies. After
                     // that, only hits on a hurtbox record a ricochet start point.
-                    bool result = BulletAttack.defaultHitCallback.Invoke(bulletAttackRef, ref hitInfo);
+                    bool result = BulletAttack.defaultHitCallback(bulletAttackRef, ref hitInfo);
                     if (hitInfo.hitHurtBox)
                     {
                         hasHit = true;
@@ -155,7 +154,7 @@ namespace WispMod.SkillStates
                 {
                     // Hits on the shooter itself are excluded. All other filtering is left to the
                     // default filter.
-                    return (!info.entityObject || info.entityObject != bulletAttack.owner) && BulletAttack.defaultFilterCallback.Invoke(bulletAttackRef, ref info);
+                    return (!info.entityObject || info.entityObject != bulletAttack.owner) && BulletAttack.defaultFilterCallback(bulletAttackRef, ref info);
                 };
 
                 // Only the authority fires, so other peers running this state add no second shot

@@ -58,11 +58,11 @@ namespace WispMod.Modules.Achievements
         {
             // The original runs first, so the game's own inventory handling stays unchanged before
             // the count is read.
-            orig.Invoke(self);
+            orig(self);
 
             // Only the local user's own master counts, not another player's or an ally's. The body
             // requirement below narrows it further.
-            if ((bool)self && self.teamIndex == TeamIndex.Player && self == localUser.cachedMaster && (bool)self.inventory)
+            if (self && self.teamIndex == TeamIndex.Player && self == localUser.cachedMaster && self.inventory)
             {
                 if (InventoryCheck(self.inventory))
                 {

@@ -817,7 +817,7 @@ namespace WispMod.Modules.Elite
 
         public void GiveNullifierController(On.RoR2.CharacterBody.orig_OnEquipmentGained orig, CharacterBody self, EquipmentDef equipmentDef)
         {
-            orig.Invoke(self, equipmentDef);
+            orig(self, equipmentDef);
             if (equipmentDef == EliteEquipmentDef)
             {
                 NullifierController NullifierController = self.GetComponent<NullifierController>();
@@ -852,12 +852,12 @@ namespace WispMod.Modules.Elite
                 }
             }
 
-            orig.Invoke(self, equipmentDef);
+            orig(self, equipmentDef);
         }
 
         private void GiveNullifierControllerOnBuff(On.RoR2.CharacterBody.orig_OnBuffFirstStackGained orig, CharacterBody self, BuffDef buffDef)
         {
-            orig.Invoke(self, buffDef);
+            orig(self, buffDef);
             if (buffDef == WispPlugin.nullifierEliteDef && !self.isPlayerControlled)
             {
                 NullifierController NullifierController = self.GetComponent<NullifierController>();
@@ -892,7 +892,7 @@ namespace WispMod.Modules.Elite
                 }
             }
 
-            orig.Invoke(self, buffDef);
+            orig(self, buffDef);
         }
 
         public class NullifierController : MonoBehaviour
@@ -969,7 +969,7 @@ namespace WispMod.Modules.Elite
 
             public static void CharacterBody_RecalculateStats(On.RoR2.CharacterBody.orig_RecalculateStats orig, CharacterBody self)
             {
-                orig.Invoke(self);
+                orig(self);
 
                 if (self)
                 {
@@ -992,7 +992,7 @@ namespace WispMod.Modules.Elite
 
             public void HealthComponent_TakeDamage(On.RoR2.HealthComponent.orig_TakeDamage orig, HealthComponent self, DamageInfo damageInfo)
             {
-                orig.Invoke(self, damageInfo);
+                orig(self, damageInfo);
 
                 if (self)
                 {
@@ -1191,7 +1191,7 @@ namespace WispMod.Modules.Elite
                 search.RefreshCandidates();
                 search.FilterOutGameObject(gameObject);
 
-                buffTargets = search.GetResults().ToList<HurtBox>();
+                buffTargets = search.GetResults().ToList();
             }
 
             public void BullseyeSearchUpdate()
@@ -1232,7 +1232,7 @@ namespace WispMod.Modules.Elite
                 search.RefreshCandidates();
                 search.FilterOutGameObject(gameObject);
 
-                target = search.GetResults().ToList<HurtBox>();
+                target = search.GetResults().ToList();
             }
 
             public void OnDestroy()

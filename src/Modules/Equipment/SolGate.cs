@@ -70,7 +70,7 @@ namespace WispMod.Modules.Equipment
             //set the displayrule object to the object
             ItemBodyModelPrefab = prefab;
 
-            ItemDisplayRuleDict rules = new ItemDisplayRuleDict(Array.Empty<ItemDisplayRule>());
+            ItemDisplayRuleDict rules = new ItemDisplayRuleDict();
 
             rules.Add("mdlCommandoDualies", new ItemDisplayRule[]
             {
@@ -384,7 +384,7 @@ namespace WispMod.Modules.Equipment
                     spreadYawScale = 0f,
                     queryTriggerInteraction = QueryTriggerInteraction.UseGlobal,
                     hitEffectPrefab = EntityStates.Commando.CommandoWeapon.FirePistol2.hitEffectPrefab,
-                    hitCallback = new BulletAttack.HitCallback(laserHitCallback)
+                    hitCallback = laserHitCallback
                 };
 
                 AkSoundEngine.PostEvent(3549786759u, base.gameObject);

@@ -97,7 +97,7 @@ namespace WispMod.Modules.Networking
             search.maxAngleFilter = 40f;
             search.RefreshCandidates();
             search.FilterOutGameObject(charBody.gameObject);
-            trackingTargets = search.GetResults().ToList<HurtBox>();
+            trackingTargets = search.GetResults().ToList();
         }
     }
 }

@@ -56,7 +56,7 @@ namespace WispMod.Modules.Survivors
             };
             bullseyeSearch.RefreshCandidates();
             bullseyeSearch.FilterOutGameObject(gameObject);
-            target = bullseyeSearch.GetResults().ToList<HurtBox>();
+            target = bullseyeSearch.GetResults().ToList();
         }
 
         public void HealthMote(CharacterBody body)

@@ -46,7 +46,7 @@ namespace WispMod.Modules.Survivors
             };
             bullseyeSearch.RefreshCandidates();
             bullseyeSearch.FilterOutGameObject(gameObject);
-            target = bullseyeSearch.GetResults().ToList<HurtBox>();
+            target = bullseyeSearch.GetResults().ToList();
         }
 
         public void SeedSpawnerChecker(GameObject playerObj)

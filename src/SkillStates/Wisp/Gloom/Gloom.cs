@@ -30,7 +30,7 @@ namespace WispMod.SkillStates.Wisp.Gloom
             gloomRefreshTimer = 0;
             charBody = gameObject.GetComponent<CharacterBody>();
             // Created on every peer, and additionally network-spawned on the server.
-            gloomEffect = UnityEngine.Object.Instantiate<GameObject>(Assets.gloomEffectPrefab);
+            gloomEffect = UnityEngine.Object.Instantiate(Assets.gloomEffectPrefab);
             if (NetworkServer.active)
             {
                 NetworkServer.Spawn(gloomEffect);
@@ -112,7 +112,7 @@ namespace WispMod.SkillStates.Wisp.Gloom
         public void Start()
         {
             charbody = this.gameObject.GetComponent<CharacterBody>();
-            effectObj = UnityEngine.Object.Instantiate<GameObject>(Assets.gloomAuraPrefab, base.transform.position, Quaternion.identity);
+            effectObj = UnityEngine.Object.Instantiate(Assets.gloomAuraPrefab, base.transform.position, Quaternion.identity);
         }
 
         public void Update()

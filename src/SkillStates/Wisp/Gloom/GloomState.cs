@@ -26,7 +26,7 @@ namespace WispMod.SkillStates.Wisp.Gloom
             // The state duration and the crossfade length both shrink with attack speed. At
             // baseDuration 0.2 and attack speed 2, the state lasts 0.1 seconds with a 0.02 second
             // blend.
-            PlayCrossfade("Fullbody, Override", "BreachSurge", "ShootGun.playbackRate", ((float)baseDuration / attackSpeedStat), ((float)baseDuration / attackSpeedStat) / 5);
+            PlayCrossfade("Fullbody, Override", "BreachSurge", "ShootGun.playbackRate", baseDuration / attackSpeedStat, baseDuration / attackSpeedStat / 5);
             castSoundID = AkSoundEngine.PostEvent(2000232110, gameObject);
             wispCon = gameObject.GetComponent<WispController>();
             if (wispCon)
