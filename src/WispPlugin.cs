@@ -423,10 +423,7 @@ namespace WispMod
             }
             if (condition)
             {
-                Material[] currentOverlays = model.currentOverlays;
-                int num = model.activeOverlayCount;
-                model.activeOverlayCount = num + 1;
-                currentOverlays[num] = overlayMaterial;
+                model.currentOverlays[model.activeOverlayCount++] = overlayMaterial;
             }
         }
     }

@@ -92,9 +92,7 @@ namespace WispMod.SkillStates
             // it.
             if (NetworkServer.active)
             {
-                float num = blastRadius * blastRadius;
-                Vector3 position = base.transform.position;
-                this.BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Monster), num, position);
+                this.BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Monster), blastRadius * blastRadius, base.transform.position);
             }
         }
         private void BuffTeam(IEnumerable<TeamComponent> recipients, float radiusSqr, Vector3 currentPosition)
@@ -104,15 +102,12 @@ namespace WispMod.SkillStates
                 foreach (TeamComponent teamComponent in recipients)
                 {
                     // Squared distances avoid a square root. A radius of 15 compares against 225.
-                    bool flag = (teamComponent.transform.position - currentPosition).sqrMagnitude <= radiusSqr;
-                    if (flag)
+                    if ((teamComponent.transform.position - currentPosition).sqrMagnitude <= radiusSqr)
                     {
                         CharacterBody body = teamComponent.body;
-                        bool flag2 = body;
-                        if (flag2)
+                        if (body)
                         {
-                            bool flag3 = buffDef;
-                            if (flag3)
+                            if (buffDef)
                             {
                                 AkSoundEngine.PostEvent(4284703427, teamComponent.body.gameObject);
                                 body.AddTimedBuff(buffDef, debuffduration);
@@ -174,7 +169,7 @@ namespace WispMod.SkillStates
                 {
                     // Runs for i = 0, 1 and 2, so the surge blast fires three times in the same
                     // tick.
-                    for (int i = 0; !(i > 2); i++)
+                    for (int i = 0; i <= 2; i++)
                     {
                         blastAttack.Fire();
                     }

@@ -153,9 +153,9 @@ namespace WispMod.SkillStates
         {
             if (!this.IndicatorInstance)
                 return;
-            float num = 250f;
+            float distance = 250f;
             RaycastHit raycastHit;
-            if (!Physics.Raycast(this.downRay, out raycastHit, num, LayerIndex.world.mask))
+            if (!Physics.Raycast(this.downRay, out raycastHit, distance, LayerIndex.world.mask))
                 return;
             this.IndicatorInstance.transform.position = raycastHit.point;
             this.IndicatorInstance.transform.up = raycastHit.normal;

@@ -496,7 +496,7 @@ namespace WispMod.Modules.Equipment
             {
                 if (hitInfo.hitHurtBox)
                 {
-                    if (!(hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex == TeamIndex.Player))
+                    if (hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex != TeamIndex.Player)
                     {
                         var healthComponent = hitInfo.entityObject.GetComponent<HealthComponent>();
 
@@ -523,7 +523,7 @@ namespace WispMod.Modules.Equipment
 
                     if ((igniteChance * multiplier) >= 4)
                     {
-                        if (!(hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex == TeamIndex.Player))
+                        if (hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex != TeamIndex.Player)
                         {
                             InflictDotInfo inflictDotInfo = default(InflictDotInfo);
                             inflictDotInfo.attackerObject = charBody.gameObject;

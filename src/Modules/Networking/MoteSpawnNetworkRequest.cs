@@ -170,7 +170,6 @@ namespace WispMod.Modules.Networking
             GameObject masterObject = Util.FindNetworkObject(netID);
             CharacterMaster master = masterObject.GetComponent<CharacterMaster>();
             CharacterBody body = master.GetBody();
-            GameObject charObj = body ? body.gameObject : null;
             SpawnShadowMote();
         }
 

@@ -71,9 +71,7 @@ namespace WispMod.Modules.Networking
                 {
                     HealthComponent healthComponent = singletarget.healthComponent;
                     DamageInfo damageInfo = new DamageInfo();
-                    Vector3 vector = charBody.transform.position - healthComponent.transform.position;
-                    vector = vector.normalized;
-                    damageInfo.force = vector * 5000f;
+                    damageInfo.force = (charBody.transform.position - healthComponent.transform.position).normalized * 5000f;
                     damageInfo.damageType = DamageType.Stun1s;
                     damageInfo.attacker = bodyObj;
                     damageInfo.inflictor = bodyObj;

@@ -114,8 +114,7 @@ namespace WispMod.Modules.Networking
                 masterSummon.ignoreTeamMemberLimit = true;
                 masterSummon.teamIndexOverride = TeamIndex.Player;
                 masterSummon.summonerBodyObject = master;
-                Vector3 spawnPos = body.footPosition + (body.transform.forward * 2);
-                masterSummon.position = spawnPos;
+                masterSummon.position = body.footPosition + (body.transform.forward * 2);
                 masterSummon.rotation = Quaternion.LookRotation(direction);
 
                 if (masterSummon != null)

@@ -36,12 +36,12 @@ namespace WispMod.SkillStates.Wisp
                 // Inclusive bound: 11 effects.
                 for (int i = 0; i <= 10; i++)
                 {
-                    float num = 60f;
+                    float jitterScale = 60f;
                     Quaternion rotation = Util.QuaternionSafeLookRotation(base.characterDirection.forward.normalized);
-                    float num2 = 0.01f;
+                    float jitterRange = 0.01f;
                     // Each rotation component is jittered by up to ±0.6 (0.01 × 60).
-                    rotation.x += UnityEngine.Random.Range(-num2, num2) * num;
-                    rotation.y += Random.Range(-num2, num2) * num;
+                    rotation.x += UnityEngine.Random.Range(-jitterRange, jitterRange) * jitterScale;
+                    rotation.y += Random.Range(-jitterRange, jitterRange) * jitterScale;
 
                     // With transmit false the effect spawns only on this client.
                     EffectManager.SpawnEffect(this.blastEffectPrefab, new EffectData

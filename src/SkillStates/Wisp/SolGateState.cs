@@ -212,10 +212,9 @@ namespace WispMod.SkillStates.Wisp
 
         public void CheckCancel()
         {
-            // This amounts to stopping when any of skill1 to skill4 is down.
-            if (!(!this.characterBody.inputBank.skill1.down
-                && !this.characterBody.inputBank.skill2.down
-                && !this.characterBody.inputBank.skill3.down)
+            if (this.characterBody.inputBank.skill1.down
+                || this.characterBody.inputBank.skill2.down
+                || this.characterBody.inputBank.skill3.down
                 || this.characterBody.inputBank.skill4.down)
             {
                 this.state = SolGateEnum.STOP;
@@ -249,9 +248,9 @@ namespace WispMod.SkillStates.Wisp
                 // The integer Range excludes the max, so rolls are 1 to 10. Luck is floored at 1.
                 // At luck 1, burn needs 4 to 10 (7 in 10). At luck 2 it needs 2 to 10 (9 in 10).
                 int randomRoll = UnityEngine.Random.Range(1, 11);
-                float luk = base.characterBody.master.luck;
-                if (luk < 1) luk = 1;
-                if ((randomRoll * luk) >= 4)
+                float luck = base.characterBody.master.luck;
+                if (luck < 1) luck = 1;
+                if ((randomRoll * luck) >= 4)
                 {
                     if (hitInfo.hitHurtBox.healthComponent.body.teamComponent._teamIndex != TeamIndex.Player)
                     {
