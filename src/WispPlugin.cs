@@ -194,11 +194,11 @@ namespace WispMod
         {
             // orig runs first so allSurvivorDefs is filled before the loop.
             orig();
-            foreach (SurvivorDef i in SurvivorCatalog.allSurvivorDefs)
+            foreach (SurvivorDef survivorDef in SurvivorCatalog.allSurvivorDefs)
             {
-                if (i.bodyPrefab.name == "WarframeWispBody")
+                if (survivorDef.bodyPrefab.name == "WarframeWispBody")
                 {
-                    EmotesAPI.CustomEmotesAPI.ImportArmature(i.bodyPrefab, Assets.mainAssetBundle.LoadAsset<GameObject>("HumanoidWisp"), 0, true);
+                    EmotesAPI.CustomEmotesAPI.ImportArmature(survivorDef.bodyPrefab, Assets.mainAssetBundle.LoadAsset<GameObject>("HumanoidWisp"), 0, true);
                 }
             }
         }

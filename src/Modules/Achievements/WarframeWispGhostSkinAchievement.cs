@@ -74,10 +74,10 @@ namespace WispMod.Modules.Achievements
         {
             // The wave number is read from the current run, not from the controller passed in.
             // Outside the wave mode the cast gives null, so the check below fails.
-            InfiniteTowerRun r = Run.instance as InfiniteTowerRun;
+            InfiniteTowerRun towerRun = Run.instance as InfiniteTowerRun;
 
             // Wave index 50 or higher sets the flag, so an index of 49 does not.
-            if (r && r.waveIndex >= 50)
+            if (towerRun && towerRun.waveIndex >= 50)
             {
                 satisfiedRequirement = true;
             }

@@ -820,17 +820,17 @@ namespace WispMod.Modules.Elite
             orig(self, equipmentDef);
             if (equipmentDef == EliteEquipmentDef)
             {
-                NullifierController NullifierController = self.GetComponent<NullifierController>();
-                if (!NullifierController)
+                NullifierController nullifierController = self.GetComponent<NullifierController>();
+                if (!nullifierController)
                 {
-                    NullifierController = self.gameObject.AddComponent<NullifierController>();
+                    nullifierController = self.gameObject.AddComponent<NullifierController>();
                     if (self.isPlayerControlled)
                     {
-                        NullifierController.isPlayer = true;
+                        nullifierController.isPlayer = true;
                     }
                     else
                     {
-                        NullifierController.isPlayer = false;
+                        nullifierController.isPlayer = false;
                     }
                 }
             }
@@ -840,15 +840,15 @@ namespace WispMod.Modules.Elite
         {
             if (equipmentDef == EliteEquipmentDef)
             {
-                NullifierController NullifierController = self.GetComponent<NullifierController>();
-                if (NullifierController)
+                NullifierController nullifierController = self.GetComponent<NullifierController>();
+                if (nullifierController)
                 {
-                    if (NullifierController.hasBeenSubtracted == false)
+                    if (nullifierController.hasBeenSubtracted == false)
                     {
-                        self.baseMaxShield -= NullifierController.originalMaxShield;
-                        NullifierController.hasBeenSubtracted = true;
+                        self.baseMaxShield -= nullifierController.originalMaxShield;
+                        nullifierController.hasBeenSubtracted = true;
                     }
-                    UnityEngine.Object.Destroy(NullifierController);
+                    UnityEngine.Object.Destroy(nullifierController);
                 }
             }
 
@@ -860,17 +860,17 @@ namespace WispMod.Modules.Elite
             orig(self, buffDef);
             if (buffDef == WispPlugin.nullifierEliteDef && !self.isPlayerControlled)
             {
-                NullifierController NullifierController = self.GetComponent<NullifierController>();
-                if (!NullifierController)
+                NullifierController nullifierController = self.GetComponent<NullifierController>();
+                if (!nullifierController)
                 {
-                    NullifierController = self.gameObject.AddComponent<NullifierController>();
+                    nullifierController = self.gameObject.AddComponent<NullifierController>();
                     if (self.isPlayerControlled)
                     {
-                        NullifierController.isPlayer = true;
+                        nullifierController.isPlayer = true;
                     }
                     else
                     {
-                        NullifierController.isPlayer = false;
+                        nullifierController.isPlayer = false;
                     }
                 }
             }
@@ -880,15 +880,15 @@ namespace WispMod.Modules.Elite
         {
             if (buffDef == WispPlugin.nullifierEliteDef)
             {
-                NullifierController NullifierController = self.GetComponent<NullifierController>();
-                if (NullifierController)
+                NullifierController nullifierController = self.GetComponent<NullifierController>();
+                if (nullifierController)
                 {
-                    if (NullifierController.hasBeenSubtracted == false)
+                    if (nullifierController.hasBeenSubtracted == false)
                     {
-                        self.baseMaxShield -= NullifierController.originalMaxShield;
-                        NullifierController.hasBeenSubtracted = true;
+                        self.baseMaxShield -= nullifierController.originalMaxShield;
+                        nullifierController.hasBeenSubtracted = true;
                     }
-                    UnityEngine.Object.Destroy(NullifierController);
+                    UnityEngine.Object.Destroy(nullifierController);
                 }
             }
 
@@ -920,16 +920,16 @@ namespace WispMod.Modules.Elite
             public float originalMaxShield;
             public bool hasBeenSubtracted = false;
 
-            private GameObject moteTurrentTriggerObject;
-            private SphereCollider moteTurrentTriggerDestroyer;
+            private GameObject moteTurretTriggerObject;
+            private SphereCollider moteTurretTriggerDestroyer;
 
             public void Awake()
             {
-                moteTurrentTriggerObject = new GameObject();
-                moteTurrentTriggerObject.transform.parent = gameObject.transform;
-                moteTurrentTriggerObject.layer = 9;
-                moteTurrentTriggerDestroyer = moteTurrentTriggerObject.AddComponent<SphereCollider>();
-                moteTurrentTriggerDestroyer.isTrigger = true;
+                moteTurretTriggerObject = new GameObject();
+                moteTurretTriggerObject.transform.parent = gameObject.transform;
+                moteTurretTriggerObject.layer = 9;
+                moteTurretTriggerDestroyer = moteTurretTriggerObject.AddComponent<SphereCollider>();
+                moteTurretTriggerDestroyer.isTrigger = true;
                 justSpawned = true;
                 justSpawnedSizeDampener = 0f;
             }
@@ -998,10 +998,10 @@ namespace WispMod.Modules.Elite
                 {
                     if (self.gameObject)
                     {
-                        NullifierController NullifierController = self.gameObject.GetComponent<NullifierController>();
-                        if (NullifierController)
+                        NullifierController nullifierController = self.gameObject.GetComponent<NullifierController>();
+                        if (nullifierController)
                         {
-                            NullifierController.hurtDelayActive = true;
+                            nullifierController.hurtDelayActive = true;
                         }
                     }
                 }
@@ -1053,11 +1053,11 @@ namespace WispMod.Modules.Elite
             {
                 if (justSpawned)
                 {
-                    moteTurrentTriggerDestroyer.radius = justSpawnedSizeDampener * Config.nullifierEliteMaxBubbleSize.Value * 0.5f;
+                    moteTurretTriggerDestroyer.radius = justSpawnedSizeDampener * Config.nullifierEliteMaxBubbleSize.Value * 0.5f;
                 }
                 else
                 {
-                    moteTurrentTriggerDestroyer.radius = ((selfHealthComponent.shield / self.maxShield)) * Config.nullifierEliteMaxBubbleSize.Value * 0.5f;
+                    moteTurretTriggerDestroyer.radius = ((selfHealthComponent.shield / self.maxShield)) * Config.nullifierEliteMaxBubbleSize.Value * 0.5f;
                 }
                 self.outOfDangerStopwatch = 0f;
 
@@ -1239,7 +1239,7 @@ namespace WispMod.Modules.Elite
             {
                 Unhook();
                 Destroy(debuffSphere);
-                Destroy(moteTurrentTriggerObject);
+                Destroy(moteTurretTriggerObject);
             }
 
             private void OnTriggerEnter(Collider other)

@@ -293,7 +293,7 @@ namespace WispMod.Modules.Equipment
 
         protected override bool ActivateEquipment(EquipmentSlot slot)
         {
-            CharacterBody statsComponent = slot.characterBody;
+            CharacterBody body = slot.characterBody;
 
             //we gotta make sure that the body and its team component are valid
             if (!slot.characterBody || !slot.characterBody.teamComponent)
@@ -303,13 +303,13 @@ namespace WispMod.Modules.Equipment
 
             if (slot.characterBody.baseNameToken == "POPCORN_WARFRAMEWISP_BODY_NAME")
             {
-                ServerForceSolGateStateNetworkRequest serverRequest = new ServerForceSolGateStateNetworkRequest(statsComponent.masterObjectId);
+                ServerForceSolGateStateNetworkRequest serverRequest = new ServerForceSolGateStateNetworkRequest(body.masterObjectId);
                 serverRequest.Send(R2API.Networking.NetworkDestination.Clients);
                 return true;
             }
             else
             {
-                ServerForceSolGateEquipmentNetworkRequest serverRequest = new ServerForceSolGateEquipmentNetworkRequest(statsComponent.masterObjectId);
+                ServerForceSolGateEquipmentNetworkRequest serverRequest = new ServerForceSolGateEquipmentNetworkRequest(body.masterObjectId);
                 serverRequest.Send(R2API.Networking.NetworkDestination.Clients);
                 return true;
             }

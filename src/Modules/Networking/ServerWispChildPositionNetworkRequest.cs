@@ -37,8 +37,8 @@ namespace WispMod.Modules.Networking
 
         public void OnReceived()
         {
-            GameObject master = Util.FindNetworkObject(netID);
-            CharacterMaster charMaster = master.GetComponent<CharacterMaster>();
+            GameObject masterObject = Util.FindNetworkObject(netID);
+            CharacterMaster charMaster = masterObject.GetComponent<CharacterMaster>();
             CharacterBody body = charMaster.GetBody();
 
             if (body)

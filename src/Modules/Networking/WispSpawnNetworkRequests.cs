@@ -105,15 +105,15 @@ namespace WispMod.Modules.Networking
         {
             if (NetworkServer.active)
             {
-                GameObject master = Util.FindNetworkObject(netID);
-                CharacterMaster charMaster = master.GetComponent<CharacterMaster>();
+                GameObject masterObject = Util.FindNetworkObject(netID);
+                CharacterMaster charMaster = masterObject.GetComponent<CharacterMaster>();
                 CharacterBody body = charMaster.GetBody();
 
                 MasterSummon masterSummon = new MasterSummon();
                 masterSummon.masterPrefab = Survivors.Wisp.willOWispPrefab;
                 masterSummon.ignoreTeamMemberLimit = true;
                 masterSummon.teamIndexOverride = TeamIndex.Player;
-                masterSummon.summonerBodyObject = master;
+                masterSummon.summonerBodyObject = masterObject;
                 masterSummon.position = body.footPosition + (body.transform.forward * 2);
                 masterSummon.rotation = Quaternion.LookRotation(direction);
 

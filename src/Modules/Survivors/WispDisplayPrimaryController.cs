@@ -56,23 +56,23 @@ namespace WispMod.Modules.Survivors
 
         private uint Loadout_BodyLoadoutManager_GetSkillVariant(On.RoR2.Loadout.BodyLoadoutManager.orig_GetSkillVariant orig, Loadout.BodyLoadoutManager self, BodyIndex bodyIndex, int skillSlot)
         {
-            var r = orig(self, bodyIndex, skillSlot);
+            var variant = orig(self, bodyIndex, skillSlot);
             if (BodyCatalog.FindBodyIndex("WarframeWispBody") == bodyIndex)
             {
                 if (skillSlot == 0)
                 {
-                    if (r == 1)
+                    if (variant == 1)
                     {
                         isNukor = true;
                     }
-                    if (r == 0)
+                    if (variant == 0)
                     {
                         isNukor = false;
                     }
                 }
             }
 
-            return r;
+            return variant;
         }
     }
 }

@@ -26,8 +26,8 @@ namespace WispMod.Modules.Networking.Nukor
 
         public void OnReceived()
         {
-            GameObject master = Util.FindNetworkObject(netID);
-            CharacterMaster charMaster = master.GetComponent<CharacterMaster>();
+            GameObject masterObject = Util.FindNetworkObject(netID);
+            CharacterMaster charMaster = masterObject.GetComponent<CharacterMaster>();
             CharacterBody body = charMaster.GetBody();
             GameObject bodyObject = body ? body.gameObject : null;
 
@@ -68,8 +68,8 @@ namespace WispMod.Modules.Networking.Nukor
 
         public void OnReceived()
         {
-            GameObject master = Util.FindNetworkObject(netID);
-            CharacterMaster charMaster = master.GetComponent<CharacterMaster>();
+            GameObject masterObject = Util.FindNetworkObject(netID);
+            CharacterMaster charMaster = masterObject.GetComponent<CharacterMaster>();
             CharacterBody body = charMaster.GetBody();
             GameObject bodyObject = body ? body.gameObject : null;
 

@@ -41,11 +41,11 @@ namespace WispMod.Modules.Networking
             {
                 if (charObj)
                 {
-                    GloomController g = charObj.GetComponent<GloomController>();
-                    if (!g)
+                    GloomController gloomController = charObj.GetComponent<GloomController>();
+                    if (!gloomController)
                     {
-                        g = charObj.AddComponent<GloomController>();
-                        g.isScepter = isScepter;
+                        gloomController = charObj.AddComponent<GloomController>();
+                        gloomController.isScepter = isScepter;
                     }
                 }
             }
