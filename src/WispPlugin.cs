@@ -227,7 +227,7 @@ namespace WispMod
 
             if (self.HasBuff(Buffs.healthmoteBuff))
             {
-                self.regen += 30f;
+                self.regen += StaticValues.moteRegen;
                 // While the health mote buff lasts, regen gets a flat +30 and one-shot protection
                 // is removed.
                 self.hasOneShotProtection = false;
@@ -237,13 +237,13 @@ namespace WispMod
             {
                 // Speed changes multiply. A body with both haste and gloom ends up at 1.4 × 0.5 =
                 // 0.7 move speed and 1.75 × 0.2 = 0.35 attack speed.
-                self.moveSpeed *= 1.4f;
-                self.attackSpeed *= 1.75f;
+                self.moveSpeed *= StaticValues.moteMoveSpeed;
+                self.attackSpeed *= StaticValues.moteAttackSpeed;
             }
 
             if (self.HasBuff(Buffs.gloomDebuff))
             {
-                self.moveSpeed *= .5f;
+                self.moveSpeed *= StaticValues.gloomSlowReduction;
                 self.attackSpeed *= 0.2f;
             }
 
@@ -263,12 +263,12 @@ namespace WispMod
             {
                 // Roar doubles damage. The scepter buff applies to the result, so with both buffs
                 // a base of 10 becomes 20 and then 50.
-                self.damage += self.damage * 1.0f;
+                self.damage += self.damage * StaticValues.roarAttackBuffMultiplier;
             }
 
             if (self.HasBuff(Buffs.roarScepterBuff))
             {
-                self.damage += self.damage * 1.5f;
+                self.damage += self.damage * StaticValues.roarAttackScepterBuffMultiplier;
             }
 
             // Bodies that carry the nullifier elite buff themselves do not get the armour bonus.
@@ -288,12 +288,12 @@ namespace WispMod
             {
                 if (self.body.HasBuff(Buffs.breachsurgeDebuff.buffIndex))
                 {
-                    damageInfo.damage *= 2;
+                    damageInfo.damage *= StaticValues.breachSurgeDebuffDamage;
                 }
 
                 if (self.body.HasBuff(Buffs.breachsurgescepterDebuff.buffIndex))
                 {
-                    damageInfo.damage *= 4;
+                    damageInfo.damage *= StaticValues.breachSurgeScepterDebuffDamage;
                 }
             }
 
@@ -307,7 +307,7 @@ namespace WispMod
                 {
                     damageInfo.rejected = true;
                     //ground slam so hard it forces wisp to go to fall
-                    if (damageInfo.damage > self.body.maxHealth / 2.86f)
+                    if (damageInfo.damage > self.body.maxHealth / StaticValues.fallDamageRatioTrigger)
                     {
                         new ServerForceFallStateNetworkRequest(self.body.masterObjectId).Send(NetworkDestination.Clients);
                     }
@@ -326,7 +326,7 @@ namespace WispMod
                         {
                             // Healing happens before orig. It uses the damage as already changed
                             // above, including the breach surge multipliers and the zeroing.
-                            attackerCharacterBody.healthComponent.Heal(damageInfo.damage * 0.01f, damageInfo.procChainMask, true);
+                            attackerCharacterBody.healthComponent.Heal(damageInfo.damage * StaticValues.gloomLifestealRatio, damageInfo.procChainMask, true);
                         }
                     }
 
@@ -334,7 +334,7 @@ namespace WispMod
                     // target, debuffed or not.
                     if (attackerCharacterBody.HasBuff(Buffs.gloomScepterLifestealBuff))
                     {
-                        attackerCharacterBody.healthComponent.Heal(damageInfo.damage * 0.01f, damageInfo.procChainMask, true);
+                        attackerCharacterBody.healthComponent.Heal(damageInfo.damage * StaticValues.gloomLifestealRatio, damageInfo.procChainMask, true);
                     }
                 }
             }

@@ -56,7 +56,7 @@ namespace WispMod.Modules
             // Everything below runs in a single tick: the shockwave shows on every instance, the
             // effects apply only on the server, then every instance leaves the state, which keeps
             // them from firing again.
-            if (stopwatch >= 0.2f)
+            if (stopwatch >= StaticValues.roarActionDelay)
             {
                 wispCon.roarShockwaveParticle.Play();
                 if (NetworkServer.active)
@@ -67,7 +67,7 @@ namespace WispMod.Modules
                     SearchToForceBack();
                     // 256 is the squared radius: 16 × 16, matching the search and blast radius.
                     // The buff lasts 20 s.
-                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, Buffs.roarBuff, 20f);
+                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, Buffs.roarBuff, StaticValues.roarAttackBuffDuration);
                 }
                 outer.SetNextStateToMain();
             }
@@ -88,9 +88,9 @@ namespace WispMod.Modules
                 falloffModel = BlastAttack.FalloffModel.None,
                 baseDamage = 0f,
                 procCoefficient = 1f, // 1
-                radius = 16f,
+                radius = StaticValues.roarRadius,
                 bonusForce = Vector3.up,
-                baseForce = 4000f,
+                baseForce = StaticValues.roarForceBack,
                 crit = false
             };
             blastAttack.Fire();
@@ -107,7 +107,7 @@ namespace WispMod.Modules
                 searchOrigin = transform.position,
                 searchDirection = UnityEngine.Random.onUnitSphere,
                 sortMode = BullseyeSearch.SortMode.Distance,
-                maxDistanceFilter = 16, // 16
+                maxDistanceFilter = StaticValues.roarRadius, // 16
                 maxAngleFilter = 360f // 360
             };
             search.RefreshCandidates();
@@ -135,7 +135,7 @@ namespace WispMod.Modules
                         inflictDotInfo.dotIndex = DotController.DotIndex.Bleed;
                         // One bleed stack per 2 attack speed, truncated and at least 1. For
                         // example, 1.5 gives 1, 3.9 gives 1 and 4.2 gives 2.
-                        int amt = (int)(attackSpeedStat / 2);
+                        int amt = (int)(attackSpeedStat / StaticValues.roarBleedDivider);
                         if (amt < 1)
                         {
                             amt = 1;

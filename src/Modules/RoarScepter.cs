@@ -54,7 +54,7 @@ namespace WispMod.Modules
 
             // Fires once after 0.2 s: the shockwave on every instance, the effects on the server.
             // The state change queued in the same tick, on every instance, stops them repeating.
-            if (stopwatch >= 0.2f)
+            if (stopwatch >= StaticValues.roarActionDelay)
             {
                 wispCon.roarShockwaveParticle.Play();
                 if (NetworkServer.active)
@@ -65,7 +65,7 @@ namespace WispMod.Modules
                     SearchToForceBack();
                     // radiusSqr 256 means 16 units, the same as the search and blast. The buff
                     // lasts 20 s.
-                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, Buffs.roarScepterBuff, 20f);
+                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, Buffs.roarScepterBuff, StaticValues.roarAttackBuffDuration);
                 }
                 outer.SetNextStateToMain();
             }
@@ -86,9 +86,9 @@ namespace WispMod.Modules
                 falloffModel = BlastAttack.FalloffModel.None,
                 baseDamage = 0f,
                 procCoefficient = 1f, // 1
-                radius = 16f,
+                radius = StaticValues.roarRadius,
                 bonusForce = Vector3.up,
-                baseForce = 4000f,
+                baseForce = StaticValues.roarForceBack,
                 crit = false
             };
             blastAttack.Fire();
@@ -105,7 +105,7 @@ namespace WispMod.Modules
                 searchOrigin = transform.position,
                 searchDirection = UnityEngine.Random.onUnitSphere,
                 sortMode = BullseyeSearch.SortMode.Distance,
-                maxDistanceFilter = 16, // 16
+                maxDistanceFilter = StaticValues.roarRadius, // 16
                 maxAngleFilter = 360f // 360
             };
             search.RefreshCandidates();
@@ -134,7 +134,7 @@ namespace WispMod.Modules
 
                         // Stack count is attack speed halved, truncated, and never below 1. For
                         // example, 2.0 gives 1 and 6.5 gives 3.
-                        int amt = (int)(attackSpeedStat / 2);
+                        int amt = (int)(attackSpeedStat / StaticValues.roarBleedDivider);
                         if (amt < 1)
                         {
                             amt = 1;

@@ -19,10 +19,10 @@ namespace WispMod.SkillStates
         private float baseDuration = 2f;
         private float duration;
         private float triggerTimer;
-        private float debuffduration = 8f;
+        private float debuffduration = StaticValues.breachSurgeDebuffDuration;
         public BuffDef buffDef = Buffs.breachsurgeDebuff;
         protected DamageType damageType = DamageType.Stun1s | DamageType.IgniteOnHit | DamageType.BleedOnHit;
-        public static float blastRadius = 15f;
+        public static float blastRadius = StaticValues.breachSurgeRadius;
         private RoR2.BlastAttack blastAttack;
         public float breachage;
         public bool hasSurged;

@@ -27,7 +27,7 @@ namespace WispMod.SkillStates
         public float breachage;
         private GameObject explosionPrefab = RoR2.LegacyResourcesAPI.Load<GameObject>("Prefabs/effects/MageLightningBombExplosion");
         private float baseDuration = 2f;
-        private float debuffduration = 8f;
+        private float debuffduration = StaticValues.breachSurgeDebuffDuration;
         public float breachfiretime = 0f;
         public BuffDef buffDef = Buffs.breachsurgescepterDebuff;
         protected DamageType damageType = DamageType.Stun1s | DamageType.IgniteOnHit | DamageType.BleedOnHit;

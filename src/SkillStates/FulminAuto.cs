@@ -18,12 +18,12 @@ namespace WispMod.SkillStates
     /// </summary>
     public class FulminAuto : BaseSkillState
     {
-        public static float damageCoefficient = 0.65f;
-        public static float procCoefficient = 1.25f;
+        public static float damageCoefficient = StaticValues.fulminAutoDamageCoefficient;
+        public static float procCoefficient = StaticValues.fulminAutoProcCoefficient;
         public static float baseDuration = 0.111f;
         public static float force = 50f;
-        public static float recoil = 1.5f;
-        public static float range = 256f;
+        public static float recoil = StaticValues.fulminAutoRecoil;
+        public static float range = StaticValues.fulminAutoRange;
 
         private float duration;
         private float fireTime;

@@ -18,12 +18,12 @@ namespace WispMod.SkillStates
     /// </summary>
     public class FulminSemi : BaseSkillState
     {
-        public static float damageCoefficient = 10f;
-        public static float procCoefficient = 0.5f;
+        public static float damageCoefficient = StaticValues.fulminSemiDamageCoefficient;
+        public static float procCoefficient = StaticValues.fulminSemiProcCoefficient;
         public static float baseDuration = 0.5f;
         public static float force = 100f;
-        public static float recoil = 3f;
-        public static float range = 256f;
+        public static float recoil = StaticValues.fulminSemiRecoil;
+        public static float range = StaticValues.fulminSemiRange;
 
         private float duration;
         private float fireTime;
@@ -85,10 +85,10 @@ namespace WispMod.SkillStates
                     {
                         // Each pellet deals one fifth of the total. A coefficient of 10 at 20
                         // damage gives 40 per pellet and 200 if all five hit.
-                        bulletCount = 5,
+                        bulletCount = StaticValues.fulminSemiBulletCount,
                         aimVector = aimRay.direction,
                         origin = aimRay.origin,
-                        damage = FulminSemi.damageCoefficient * this.damageStat / 5f,
+                        damage = FulminSemi.damageCoefficient * this.damageStat / StaticValues.fulminSemiBulletCount,
                         damageColorIndex = DamageColorIndex.Default,
                         damageType = DamageType.Generic,
                         falloffModel = BulletAttack.FalloffModel.None,

@@ -12,6 +12,7 @@ using EmotesAPI;
 using RoR2.Orbs;
 using WispMod.SkillStates.Orbs;
 using UnityEngine.AddressableAssets;
+using WispMod.Modules;
 
 namespace WispMod.SkillStates
 {
@@ -23,7 +24,7 @@ namespace WispMod.SkillStates
     {
         public static float baseDuration = 0.3f;
         private float tapduration = 0.2f;
-        public static float radius = 16f;
+        public static float radius = StaticValues.moteRadius;
 
         private float moteAnimDuration;
         private float moteAnimBaseDuration = 0.9f;

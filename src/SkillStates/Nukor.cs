@@ -24,12 +24,12 @@ namespace WispMod.SkillStates
     /// </summary>
     public class Nukor : BaseSkillState
     {
-        public static float damageCoefficient = 0.5f;
-        public static float procCoefficient = 0.25f;
+        public static float damageCoefficient = StaticValues.nukorAutoDamageCoefficient;
+        public static float procCoefficient = StaticValues.nukorAutoProcCoefficient;
         public static float baseDuration = 0.05f;
         public static float force = 0f;
-        public static float recoil = 1.5f;
-        public static float range = 256f;
+        public static float recoil = StaticValues.nukorAutoRecoil;
+        public static float range = StaticValues.nukorAutoRange;
         public static bool resetBouncedObjects = true;
 
         private float duration;

@@ -13,6 +13,7 @@ using EmotesAPI;
 using RoR2.Orbs;
 using WispMod.SkillStates.Orbs;
 using UnityEngine.AddressableAssets;
+using WispMod.Modules;
 
 namespace WispMod.SkillStates
 {
@@ -26,7 +27,7 @@ namespace WispMod.SkillStates
         public static SkillDef secondaryDef = WispMod.Modules.Survivors.Wisp.hastemoteSkillDef;
         private float tapduration = 0.2f;
         private float moteAnimBaseDuration = 0.9f;
-        public float radius = 16f;
+        public float radius = StaticValues.moteRadius;
 
         private float moteAnimDuration;
         private bool hasActivated;

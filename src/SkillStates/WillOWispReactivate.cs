@@ -6,6 +6,7 @@ using R2API.Networking;
 using WispMod.Modules.Networking;
 using WispMod;
 using WispMod.Modules.Survivors;
+using WispMod.Modules;
 
 namespace WispMod.SkillStates
 {
@@ -36,11 +37,11 @@ namespace WispMod.SkillStates
             // uses the full 25 units.
             if (this.wispCon.wispStopwatch >= 0)
             {
-                endPoint = wispCon.originalLoc + (wispCon.aimDir.normalized * (25 * wispCon.wispStopwatch));
+                endPoint = wispCon.originalLoc + (wispCon.aimDir.normalized * (StaticValues.willowispSpeed * wispCon.wispStopwatch));
             }
             else
             {
-                endPoint = wispCon.originalLoc + (wispCon.aimDir.normalized * 25);
+                endPoint = wispCon.originalLoc + (wispCon.aimDir.normalized * StaticValues.willowispSpeed);
             }
             // Only the authority asks for the clone position. Teleport then waits for
             // WispPlugin.clientWispUpdatedRecently, cleared first so a late reply to an earlier

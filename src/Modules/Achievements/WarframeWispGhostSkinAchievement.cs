@@ -77,7 +77,7 @@ namespace WispMod.Modules.Achievements
             InfiniteTowerRun towerRun = Run.instance as InfiniteTowerRun;
 
             // Wave index 50 or higher sets the flag, so an index of 49 does not.
-            if (towerRun && towerRun.waveIndex >= 50)
+            if (towerRun && towerRun.waveIndex >= StaticValues.ghostSkinWaveRequirement)
             {
                 satisfiedRequirement = true;
             }

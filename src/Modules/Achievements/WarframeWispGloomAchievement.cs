@@ -80,7 +80,7 @@ namespace WispMod.Modules.Achievements
         {
             // The item must reach 30 stacks. A count of 29 fails and 30 or more passes, whether
             // the items come all at once or over time.
-            return inventory.GetItemCount(RoR2Content.Items.SlowOnHit) >= 30;
+            return inventory.GetItemCount(RoR2Content.Items.SlowOnHit) >= StaticValues.requiredChronobaubles;
         }
     }
 }

@@ -947,7 +947,7 @@ namespace WispMod.Modules.Elite
 
                 debuffSphere = Instantiate(Assets.nullifierSphere, gameObject.transform.position, gameObject.transform.rotation);
 
-                radius = 3;
+                radius = StaticValues.initialBubbleSize;
                 shouldGrow = false;
                 stopwatch = 0;
                 hurtDelayActive = true;
@@ -1028,7 +1028,7 @@ namespace WispMod.Modules.Elite
                 {
                     if (justSpawnedSizeDampener < radius)
                     {
-                        justSpawnedSizeDampener += 0.04f * Time.deltaTime;
+                        justSpawnedSizeDampener += StaticValues.justSpawnedGrowthSpeed * Time.deltaTime;
 
                         scaleVec = justSpawnedSizeDampener * Vector3.one * Config.nullifierEliteMaxBubbleSize.Value;
                         radius = justSpawnedSizeDampener * Config.nullifierEliteMaxBubbleSize.Value;

@@ -330,8 +330,8 @@ namespace WispMod.Modules.Equipment
 
             public SolGateHandler instance;
 
-            float initialCharge = 1;
-            float firingTime = 10;
+            float initialCharge = StaticValues.solGateWindupTime;
+            float firingTime = StaticValues.solGateDuration;
             float globalLifetime = 15;
 
             BulletAttack attack;
@@ -361,11 +361,11 @@ namespace WispMod.Modules.Equipment
                     bulletCount = 1,
                     aimVector = aimRay.direction,
                     origin = aimRay.origin,
-                    damage = 1 * charBody.damage,
+                    damage = StaticValues.solGateDamageCoefficient * charBody.damage,
                     damageColorIndex = DamageColorIndex.Default,
                     damageType = DamageType.Generic,
                     falloffModel = BulletAttack.FalloffModel.None,
-                    maxDistance = 45f,
+                    maxDistance = StaticValues.solGateRange,
                     force = 0f,
                     hitMask = LayerIndex.CommonMasks.bullet,
                     minSpread = 0f,
@@ -375,7 +375,7 @@ namespace WispMod.Modules.Equipment
                     muzzleName = muzzleString,
                     smartCollision = false,
                     procChainMask = default(ProcChainMask),
-                    procCoefficient = 1,
+                    procCoefficient = StaticValues.solGateProcCoefficient,
                     radius = 0.6f,
                     sniper = false,
                     stopperMask = LayerIndex.noCollision.mask,
@@ -440,7 +440,7 @@ namespace WispMod.Modules.Equipment
 
                         if (stopwatch < firingTime)
                         {
-                            if (fireTimer > 0.05f)
+                            if (fireTimer > StaticValues.solGateTickRate)
                             {
                                 attack.aimVector = aimRay.direction;
                                 attack.origin = aimRay.origin;
@@ -501,7 +501,7 @@ namespace WispMod.Modules.Equipment
                         var healthComponent = hitInfo.entityObject.GetComponent<HealthComponent>();
 
                         DamageInfo damageInfo = new DamageInfo();
-                        damageInfo.damage = 1 * charBody.damage;
+                        damageInfo.damage = StaticValues.solGateDamageCoefficient * charBody.damage;
                         damageInfo.force = Vector3.zero;
                         damageInfo.damageType = DamageType.Generic;
                         damageInfo.attacker = charBody.gameObject;

@@ -59,7 +59,7 @@ namespace WispMod.Modules.Networking
         {
             GameObject mote = Object.Instantiate(isHealthMote ? Assets.healthMotePrefab : Assets.hasteMotePrefab, position, Quaternion.identity);
             BuffWard buffWard = mote.GetComponent<BuffWard>();
-            buffWard.Networkradius = 16f;
+            buffWard.Networkradius = StaticValues.moteRadius;
             MoteController moteController = mote.GetComponent<MoteController>();
             moteController.ishealthmote = isHealthMote;
             moteController.moteTypeSet = true;
@@ -177,7 +177,7 @@ namespace WispMod.Modules.Networking
         {
             GameObject mote = Object.Instantiate(isHealthMote ? Assets.healthMotePrefab : Assets.hasteMotePrefab, position, Quaternion.identity);
             BuffWard buffWard = mote.GetComponent<BuffWard>();
-            buffWard.Networkradius = 16f;
+            buffWard.Networkradius = StaticValues.moteRadius;
             Object.Destroy(mote.GetComponent<MoteController>());
             MoteControllerShadow moteController = mote.AddComponent<MoteControllerShadow>();
             moteController.ishealthmote = isHealthMote;

@@ -71,7 +71,7 @@ namespace WispMod.Modules.Networking
                 {
                     HealthComponent healthComponent = singletarget.healthComponent;
                     DamageInfo damageInfo = new DamageInfo();
-                    damageInfo.force = (charBody.transform.position - healthComponent.transform.position).normalized * 5000f;
+                    damageInfo.force = (charBody.transform.position - healthComponent.transform.position).normalized * StaticValues.pullForceMultiplier;
                     damageInfo.damageType = DamageType.Stun1s;
                     damageInfo.attacker = bodyObj;
                     damageInfo.inflictor = bodyObj;
@@ -91,8 +91,8 @@ namespace WispMod.Modules.Networking
             search.searchOrigin = origin;
             search.searchDirection = direction;
             search.sortMode = BullseyeSearch.SortMode.Distance;
-            search.maxDistanceFilter = 40f;
-            search.maxAngleFilter = 40f;
+            search.maxDistanceFilter = StaticValues.pullMaxRange;
+            search.maxAngleFilter = StaticValues.pullMaxTrackingAngle;
             search.RefreshCandidates();
             search.FilterOutGameObject(charBody.gameObject);
             trackingTargets = search.GetResults().ToList();

@@ -6,7 +6,7 @@ namespace WispMod.Modules.Survivors
     public class MaxHealthController : MonoBehaviour
     {
         public int secondsToAdd = 0;
-        private float buffduration = 30f;
+        private float buffduration = StaticValues.moteBuffDuration;
         public CharacterBody body;
         public float stopwatch;
         public MaxHealthController instance;
@@ -23,7 +23,7 @@ namespace WispMod.Modules.Survivors
             stopwatch += Time.fixedDeltaTime;
             if (stopwatch > buffduration + secondsToAdd)
             {
-                body.baseMaxHealth -= 300f;
+                body.baseMaxHealth -= StaticValues.moteHealth;
                 enabled = false;
                 Destroy(instance);
             }

@@ -13,11 +13,11 @@ namespace WispMod.Modules.Survivors
     {
         public ChildLocator child;
         public Animator anim;
-        public float radius = 16f;
+        public float radius = StaticValues.moteRadius;
         public float pulsetimer;
         public bool isMaxNumber;
 
-        private float buffduration = 30f;
+        private float buffduration = StaticValues.moteBuffDuration;
 
         public bool ishealthmote;
         public int secondsToAdd = 0;
@@ -65,7 +65,7 @@ namespace WispMod.Modules.Survivors
             if (!body.gameObject.GetComponent<MaxHealthController>())
             {
                 maxcon = body.gameObject.AddComponent<MaxHealthController>();
-                body.baseMaxHealth += 300f;
+                body.baseMaxHealth += StaticValues.moteHealth;
                 maxcon.instance = maxcon;
                 maxcon.secondsToAdd = secondsToAdd;
             }
@@ -120,7 +120,7 @@ namespace WispMod.Modules.Survivors
         public void FixedUpdate()
         {
             pulsetimer += Time.fixedDeltaTime;
-            if (pulsetimer > 1f)
+            if (pulsetimer > StaticValues.pulseTimer)
             {
                 if (moteTypeSet)
                 {

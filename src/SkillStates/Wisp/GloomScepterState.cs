@@ -8,6 +8,7 @@ using WispMod;
 using UnityEngine;
 using WispMod.Modules.Survivors;
 using UnityEngine.Networking;
+using WispMod.Modules;
 
 namespace WispMod.SkillStates.Wisp
 {
@@ -17,7 +18,7 @@ namespace WispMod.SkillStates.Wisp
     /// </summary>
     internal class GloomScepterState : BaseSkillState
     {
-        public float baseDuration = 0.2f;
+        public float baseDuration = StaticValues.gloomActionDelay;
 
         public WispMod.Modules.Survivors.WispController wispCon;
 

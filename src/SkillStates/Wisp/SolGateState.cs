@@ -8,6 +8,7 @@ using WispMod;
 using UnityEngine;
 using WispMod.Modules.Survivors;
 using UnityEngine.Networking;
+using WispMod.Modules;
 
 namespace WispMod.SkillStates.Wisp
 {
@@ -76,11 +77,11 @@ namespace WispMod.SkillStates.Wisp
                 bulletCount = 1,
                 aimVector = this.aimRay.direction,
                 origin = this.aimRay.origin,
-                damage = 1f * charBody.damage,
+                damage = StaticValues.solGateDamageCoefficient * charBody.damage,
                 damageColorIndex = DamageColorIndex.Default,
                 damageType = DamageType.Generic,
                 falloffModel = BulletAttack.FalloffModel.None,
-                maxDistance = 45f,
+                maxDistance = StaticValues.solGateRange,
                 force = 0,
                 hitMask = LayerIndex.CommonMasks.bullet,
                 minSpread = 0,
@@ -89,7 +90,7 @@ namespace WispMod.SkillStates.Wisp
                 owner = base.gameObject,
                 muzzleName = this.muzzleString,
                 procChainMask = new ProcChainMask(),
-                procCoefficient = 1,
+                procCoefficient = StaticValues.solGateProcCoefficient,
                 radius = 0.6f,
                 sniper = false,
                 stopperMask = LayerIndex.noCollision.mask,
@@ -157,7 +158,7 @@ namespace WispMod.SkillStates.Wisp
             switch (this.state)
             {
                 case SolGateEnum.CHARGE:
-                    if (this.stopwatch > 1)
+                    if (this.stopwatch > StaticValues.solGateWindupTime)
                     {
                         // The stopwatch is reset, so the 10 s firing limit counts from the start
                         // of FIRE rather than from entry.
@@ -176,7 +177,7 @@ namespace WispMod.SkillStates.Wisp
                     // handled on the next tick.
                     this.CheckCancel();
 
-                    if (this.stopwatch < 10)
+                    if (this.stopwatch < StaticValues.solGateDuration)
                     {
                         if (this.fireTimer > 0.05)
                         {
@@ -188,7 +189,7 @@ namespace WispMod.SkillStates.Wisp
                     }
 
                     // The 100 ms fade lets the loop die out instead of cutting off.
-                    if (this.stopwatch > 10)
+                    if (this.stopwatch > StaticValues.solGateDuration)
                     {
                         AkSoundEngine.StopPlayingID(this.loopID, 100);
                         this.mainBeam.Stop();
@@ -234,7 +235,7 @@ namespace WispMod.SkillStates.Wisp
                     HealthComponent victim = hitInfo.entityObject.GetComponent<HealthComponent>();
 
                     DamageInfo damageInfo = new DamageInfo();
-                    damageInfo.damage = (1f * charBody.damage);
+                    damageInfo.damage = (StaticValues.solGateDamageCoefficient * charBody.damage);
                     damageInfo.force = Vector3.zero;
                     damageInfo.damageType = DamageType.Generic;
                     damageInfo.attacker = charBody.gameObject;

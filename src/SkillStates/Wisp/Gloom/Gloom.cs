@@ -59,18 +59,18 @@ namespace WispMod.SkillStates.Wisp.Gloom
             stopwatch += Time.fixedDeltaTime;
             gloomRefreshTimer += Time.fixedDeltaTime;
             // Buffs are applied only on the server. The timer resets on every peer.
-            if (gloomRefreshTimer >= 1) 
+            if (gloomRefreshTimer >= StaticValues.gloomBuffRefreshTimer) 
             {
                 if (NetworkServer.active) 
                 {
                     // 256 is the squared distance, 16 units. The 5 second duration outlasts the 1
                     // second refresh, so buffs stay up while a target is inside the radius.
-                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Monster), 256f, gameObject.transform.position, Buffs.gloomDebuff, 5f);
-                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, isScepter ? Buffs.gloomScepterLifestealBuff : Buffs.gloomLifestealBuff, 5f); //16squared
+                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Monster), 256f, gameObject.transform.position, Buffs.gloomDebuff, StaticValues.gloomDebuffDuration);
+                    BuffTeam(TeamComponent.GetTeamMembers(TeamIndex.Player), 256f, gameObject.transform.position, isScepter ? Buffs.gloomScepterLifestealBuff : Buffs.gloomLifestealBuff, StaticValues.gloomDebuffDuration); //16squared
                 }
                 gloomRefreshTimer = 0;
             }
-            if (stopwatch >= 10f) 
+            if (stopwatch >= StaticValues.gloomFieldDuration) 
             {
                 Destroy();
                 // The end sound is posted after Destroy(). The component is only removed at the

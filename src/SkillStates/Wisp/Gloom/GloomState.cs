@@ -16,7 +16,7 @@ namespace WispMod.SkillStates.Wisp.Gloom
     internal class GloomState : BaseSkillState
     {
 
-        public float baseDuration = 0.2f;
+        public float baseDuration = StaticValues.gloomActionDelay;
         public WispController wispCon;
 
         public uint castSoundID;

@@ -53,11 +53,11 @@ namespace WispMod.SkillStates.Wisp.Motes
         {
             // Lerp clamps t to 1. At stopwatch 2 the mote is halfway to the slot, and from 4 on it
             // sits on the slot.
-            currentPosition = Vector3.Lerp(startingPos, endTransform.position, stopwatch/4f);
+            currentPosition = Vector3.Lerp(startingPos, endTransform.position, stopwatch/StaticValues.moteSeedFlyTimer);
 
             // Flying ends only once stopwatch passes 4. After that the mote follows the slot
             // directly.
-            if (stopwatch > 4f) { isFlyingFromMote = false;};
+            if (stopwatch > StaticValues.moteSeedFlyTimer) { isFlyingFromMote = false;};
         }
 
         public void UpdateEndPosition()

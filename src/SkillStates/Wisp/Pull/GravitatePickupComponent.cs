@@ -1,5 +1,6 @@
 using RoR2;
 using UnityEngine;
+using WispMod.Modules;
 
 namespace WispMod.SkillStates.Wisp.Pull
 {
@@ -25,7 +26,7 @@ namespace WispMod.SkillStates.Wisp.Pull
         public void FixedUpdate()
         {
             stopwatch += Time.fixedDeltaTime;
-            if (stopwatch > 0.5f)
+            if (stopwatch > StaticValues.gravitateLootTimer)
             {
                 // The hook is removed before the component is destroyed so the static event stops
                 // calling into it.
@@ -54,7 +55,7 @@ namespace WispMod.SkillStates.Wisp.Pull
 
             if (bodyObj)
             {
-                if (Vector3.Distance(self.transform.position, bodyObj.transform.position) < 40)
+                if (Vector3.Distance(self.transform.position, bodyObj.transform.position) < StaticValues.pullLootRange)
                 {
                     self.gravitateTarget = bodyObj.transform;
                     self.acceleration = 10f;
