@@ -159,7 +159,6 @@ namespace WispMod.SkillStates
         public override void FixedUpdate()
         {
             base.FixedUpdate();
-            Ray aimRay = base.GetAimRay();
 
             if (base.fixedAge > breachfiretime && !hasSurged)
             {

@@ -186,7 +186,6 @@ namespace WispMod.SkillStates
         {
             base.FixedUpdate();
 
-            Ray aimRay = base.GetAimRay();
 
             // The hasSurged flag makes the opening blast run once. The state is still marked as
             // surged on clients that skip firing, which lets the later stun pulses start.
