@@ -413,7 +413,7 @@ namespace WispMod
                 }
             }
         }
-        void LiterallyGarbageOverlayFunction(Material overlayMaterial, bool condition, CharacterModel model)
+        internal static void LiterallyGarbageOverlayFunction(Material overlayMaterial, bool condition, CharacterModel model)
         {
             // The overlay array has a fixed size of maxOverlays. Once it is full, the overlay is
             // skipped rather than written past the end.

@@ -186,7 +186,6 @@ namespace WispMod.SkillStates
         {
             base.FixedUpdate();
 
-
             // The hasSurged flag makes the opening blast run once. The state is still marked as
             // surged on clients that skip firing, which lets the later stun pulses start.
             if (base.fixedAge > this.breachfiretime && !this.hasSurged)

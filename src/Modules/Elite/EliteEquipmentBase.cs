@@ -119,9 +119,9 @@ namespace WispMod.Modules.Elite
         private void AddEliteOverlay(On.RoR2.CharacterModel.orig_UpdateOverlays orig, CharacterModel self)
         {
             orig(self);
-            if (self.body && self.body.HasBuff(EliteEquipmentDef.passiveBuffDef) && self.activeOverlayCount < CharacterModel.maxOverlays)
+            if (self.body)
             {
-                self.currentOverlays[self.activeOverlayCount++] = eliteMaterial;
+                WispPlugin.LiterallyGarbageOverlayFunction(eliteMaterial, self.body.HasBuff(EliteEquipmentDef.passiveBuffDef), self);
             }
         }
 
